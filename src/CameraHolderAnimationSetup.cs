@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class CameraHolderAnimationSetup : MonoBehaviour
+{
+    private ScenesCamerasSetup _cameraSetup;
+
+    void Awake()
+    {
+        _cameraSetup = FindObjectOfType(typeof (ScenesCamerasSetup)) as ScenesCamerasSetup;
+    }
+
+    void Start()
+    {
+        Vector3 a = _cameraSetup.camera.ScreenToWorldPoint(new Vector3(0, 0));
+        Vector3 b = _cameraSetup.camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
+        // Places the holder half a visible screen height up, less WorldUnderTarget, at x 0.
+        float toggle = (b.y - a.y) / 2 - _cameraSetup.WorldUnderTarget;
+        transform.position = new Vector3(0, toggle);
+    }
+
+    void Update()
+    {
+    }
+}

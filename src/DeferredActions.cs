@@ -1,0 +1,8 @@
+/// <summary>
+/// Remove is 0, so default(DeferredActions) means Remove.
+/// </summary>
+public enum DeferredActions
+{
+    Remove,
+    Publish
+}
