@@ -57,7 +57,7 @@ public class CameraTouchHandler : AdvancedGameBehaviour
 
             switch (modeChanged.CameraMode)
             {
-                case CameraMode.GameMode:
+                case CameraModes.Game:
                     _dpiOrtoCamera.SetInchCameraSize();
                     break;
                 default:

@@ -42,7 +42,7 @@ public class LevelController : MonoBehaviour
 		                                                        		var coinCollectedEvent = @event as CoinCollectedEvent;
 		                                                        		// Any coin that is not a cherry counts as a lemon,
 		                                                        		// including coin types added later.
-		                                                        		if (coinCollectedEvent.Type == CoinType.Cherry)
+		                                                        		if (coinCollectedEvent.Type == CoinController.CoinType.Cherry)
 		                                                        			AppModel.LevelState.CherryCollected ++;
 		                                                        		else AppModel.LevelState.LemonCollected ++;
 		                                                        	});

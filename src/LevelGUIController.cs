@@ -86,7 +86,7 @@ public class LevelGUIController : MonoBehaviour
         _viewButtonIcon.SetSprite(AppModel.CameraMode == CameraModes.Game ? "p_ok" : "p_view");
         _pauseButton.SetActive(AppModel.CameraMode != CameraModes.Game);
 
-        EventsBus.Publish(new CameraModeChangedEvent(AppModel.CameraMode == CameraModes.Game ? CameraModes.Map : CameraModes.Game));
+        EventsBus.Publish(new CameraModeChangedEvent(AppModel.CameraMode == CameraModes.Game ? CameraModes.View : CameraModes.Game));
     }
 
     public void OnNextClick()

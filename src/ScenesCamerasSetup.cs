@@ -62,7 +62,7 @@ public class ScenesCamerasSetup : AdvancedGameBehaviour
         if (Math.Abs(WorldUnderTarget) < 0.01f)
             return;
 
-        _follow2D.SetFollowCameraTargetOffset(WorldUnderTarget);
+        _follow2D.SetFollowCameraTargetOffset(WorldUnderTarget, true);
     }
 
     void Update()

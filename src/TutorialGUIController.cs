@@ -31,7 +31,7 @@ public class TutorialGUIController : AdvancedGameBehaviour {
       tutor.SetActive (true);
       this.animation.Play (); },
 
-      () => AppModel.CameraMode == GameCameraController.GameCameraMode.Game && Mathf.Abs (gameCamera.position.x - character.position.x) < 1);
+      () => AppModel.CameraMode == CameraModes.Game && Mathf.Abs (gameCamera.position.x - character.position.x) < 1);
 
   }
 

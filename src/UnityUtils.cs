@@ -23,7 +23,7 @@ public static class UnityUtils
 	/// bounds is already world-space, so scaling again by localScale applies scale twice; e.g.
 	/// scale 2 and world width 4 gives 8.
 	/// </summary>
-	public static Vector3 ColliderRealSize(Collider c)
+	public static Vector3 ColliderRealSize(this Collider c)
 	{
 		var size = c.bounds.size;
 		var scale = c.transform.localScale;
@@ -106,7 +106,7 @@ public static class UnityUtils
 		}
 	}
 	
-	public static Transform FindChildByName(Transform transform, string name)
+	public static Transform FindChildByName(this Transform transform, string name)
 	{
 		// Checks the transform itself first, so passing a match returns it; search is depth-first,
 		// first match wins.

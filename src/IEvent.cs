@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker for everything published on the EventsBus.
+/// </summary>
+public interface IEvent
+{
+}
