@@ -17,8 +17,8 @@ public static class AppModel
     private static WayPointController _currentWayPoint;
     public static WayPointController CurrentWayPoint
     {
-        // Looked up lazily by the object name "WayPoint". The cached reference can go stale after
-        // a scene load unless it is reset.
+        // Looked up lazily by the object name "WayPoint". LevelController.Awake resets it on each
+        // level load, so the lookup finds the new level's way point.
         get { return _currentWayPoint ?? (_currentWayPoint = GameObject.Find("WayPoint").GetComponent<WayPointController>()); }
         set { _currentWayPoint = value; }
     }

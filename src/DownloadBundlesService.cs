@@ -150,7 +150,7 @@ public class DownloadBundlesService : AdvancedBehaviour
                                     (data) => {
             // A null or empty Md5 skips verification; on a mismatch the task restarts without
             // resetting the error count.
-            if (string.IsNullOrEmpty(task.Md5) || Md5Utils.CheckMD5(task.PathToSave + "\\" + task.BundleInfo.BundleId + ".unity3d", task.Md5))
+            if (string.IsNullOrEmpty(task.Md5) || Md5Utils.CheckMD5(task.PathToSave + "/" + task.BundleInfo.BundleId + ".unity3d", task.Md5))
                 OnPackageDownloaded(task);
             else {
                 Debug.LogError("Error on checking MD5 summ of file " + task.BundleInfo.BundleId + ". Restarting downloading.");

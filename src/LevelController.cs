@@ -8,6 +8,7 @@ public class LevelController : MonoBehaviour
 		AppModel.LevelModel = new LevelModel();
 		AppModel.LevelState = new LevelState();
 		AppModel.CameraMode = CameraModes.Game;
+		AppModel.CurrentWayPoint = null;
 	}
 
 	private void Start()
