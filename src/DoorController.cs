@@ -27,7 +27,7 @@ public class DoorController : BaseDoorController {
 			// An overshoot past DoorMovingDelta is taken off so the door stops exactly at its open
 			// height.
 			if ((_door.position - _closedPosition).y >= DoorMovingDelta) {
-				_door.Translate(0, (_door.position - _closedPosition).y - DoorMovingDelta, 0);
+				_door.Translate(0, DoorMovingDelta - (_door.position - _closedPosition).y, 0);
 				_doorState = DoorState.Opened;
 			}
 			break;
