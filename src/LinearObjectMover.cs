@@ -42,6 +42,7 @@ public class LinearObjectMover : MonoBehaviour {
 	void Start () {
 		_basePosition = rigidbody.position;
 		GetNextPosition ();
+		StartMoving ();
 	}
 	
 	// Update is called once per frame
