@@ -185,7 +185,7 @@ public static class GameScenes
         return door;
     }
 
-    private static void Level()
+    public static void Level()
     {
         Make("SceneController").AddComponent<SceneController>();
 

@@ -54,6 +54,17 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// The level GUI's restart, then the new character's landing.
+    /// </summary>
+    protected static CharacterController Restart()
+    {
+        Find("GUI").SendMessage("OnRestartClick");
+        EngineHost.Frame(Dt);
+        GameScenes.LandCharacter();
+        return UnityEngine.Object.FindObjectOfType<CharacterController>();
+    }
+
+    /// <summary>
     /// A scene of its own, built by the test and loaded.
     /// </summary>
     protected static void Scene(Action build)

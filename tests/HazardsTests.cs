@@ -39,10 +39,7 @@ public class HazardsTests : GameTest
     {
         var character = PlayLevel(1, 1);
         EngineHost.Trigger(character.gameObject, Find("Saw"));
-        Find("GUI").SendMessage("OnRestartClick");
-        EngineHost.Frame(Dt);
-        GameScenes.LandCharacter();
-        character = Object.FindObjectOfType<CharacterController>();
+        character = Restart();
         Find("WayPoint").transform.position = new Vector3(3, 2, 0);
 
         EngineHost.Trigger(character.gameObject, Find("Saw"));

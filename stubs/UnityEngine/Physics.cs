@@ -119,7 +119,19 @@ namespace UnityEngine
         public float distance;
         public Vector3 point;
 
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        /// <summary>
+        /// The body the collider belongs to (its own or a parent's), else the collider's own.
+        /// </summary>
+        public Transform transform
+        {
+            get
+            {
+                if (collider == null) return null;
+                for (var t = collider.transform; t != null; t = t.parent)
+                    if (t.GetComponent<Rigidbody>() != null) return t;
+                return collider.transform;
+            }
+        }
     }
 
     public static class Physics
