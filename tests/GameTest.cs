@@ -26,7 +26,7 @@ public abstract class GameTest : IDisposable
         GameScenes.Register();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         GameDbController.Instance.Close();
         EngineHost.Reset();
