@@ -1,0 +1,103 @@
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class BundleTests : GameTest
+{
+    private readonly TestServer _server = new TestServer();
+
+    public override void Dispose()
+    {
+        _server.Dispose();
+        base.Dispose();
+    }
+
+    private string Bundle(string id, string text)
+    {
+        var stream = new MemoryStream();
+        using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+        using (var entry = new StreamWriter(zip.CreateEntry("config.txt").Open()))
+            entry.Write(text);
+        lock (_server.Files) _server.Files[id] = stream.ToArray();
+        return _server.Url + id;
+    }
+
+    [Fact]
+    public void A_bundle_is_downloaded_once_then_served_from_the_cache_and_kept_or_unloaded()
+    {
+        var manager = AssetBundlesManager.Instance;
+        var loaded = 0;
+        manager.LoadBundle("kept", 1, Bundle("kept", "kept text"), false, () => loaded++);
+        manager.LoadBundle("dropped", 1, Bundle("dropped", "dropped text"));
+        manager.LoadBundle("kept", 1, Bundle("kept", "kept text"), false, () => loaded++);
+        Assert.True(manager.AssetBundleIsLoading("kept"));
+        Assert.True(TestServer.FramesUntil(() => manager.AssetBundleIsLoaded("kept") && manager.AssetBundleIsLoaded("dropped")));
+        Assert.Equal(1, loaded);
+        Assert.Equal("kept text", ((TextAsset)manager.GetAssetBundle("kept").Load("config")).text);
+
+        manager.UnloadAllBundles();
+        Assert.True(manager.AssetBundleIsLoaded("kept"));
+        Assert.False(manager.AssetBundleIsLoaded("dropped"));
+
+        Application.LoadLevel(Scenes.MainMenuScene);
+        manager.UnloadBundle("kept");
+        manager.LoadBundle("kept", 1, _server.Url + "kept");
+        Assert.True(TestServer.FramesUntil(() => manager.AssetBundleIsLoaded("kept")));
+        Assert.Equal(2, _server.RangeStarts.Count);
+    }
+
+    [Fact]
+    public void A_failed_or_slow_bundle_load_is_restarted()
+    {
+        var manager = AssetBundlesManager.Instance;
+        manager.LoadBundle("late", 1, _server.Url + "late");
+        EngineHost.Frame(Dt);
+        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == 0 && manager.AssetBundleIsLoading("late")));
+        Bundle("late", "late text");
+        Assert.True(TestServer.FramesUntil(() => manager.AssetBundleIsLoaded("late")));
+
+        _server.ChunkDelayMs = 1000;
+        var url = Bundle("slow", new string('x', 20000));
+        Caching.CleanCache();
+        manager.LoadBundle("slow", 1, url);
+        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == 3));
+        Assert.True(manager.AssetBundleIsLoading("slow"));
+    }
+
+    [Fact]
+    public void Assets_come_from_a_bundle_once_or_from_Resources()
+    {
+        var fromBundle = new BundleAssetLoader("assets", Bundle("assets", "asset text"), 1, "config");
+        Assert.False(fromBundle.IsDone);
+        Assert.Null(fromBundle.GetAsset());
+        Assert.True(TestServer.FramesUntil(() => fromBundle.IsDone));
+        Assert.Equal("asset text", ((TextAsset)fromBundle.GetAsset(typeof(TextAsset))).text);
+        Assert.False(fromBundle.IsDone);
+
+        var font = (Texture)new ResourcesAssetLoader("Textures/GUI/LocationExplorer/TimeCounter/font").GetAsset();
+        Assert.Equal(10, font.width / font.height);
+        Assert.Null(new ResourcesAssetLoader("Textures/none").GetAsset(typeof(Texture)));
+    }
+
+    [Fact]
+    public void A_task_runs_each_frame_until_done_then_calls_back_and_a_fetched_url_is_cached()
+    {
+        lock (_server.Files) _server.Files["page"] = Encoding.UTF8.GetBytes("page text");
+        var cacheFile = Path.Combine(Application.persistentDataPath, "page.cache");
+        var done = 0;
+        var task = new WWWLoaderTask(_server.Url + "page", cacheFile);
+        TaskManager.Instance.AddTask(task, completed => done++);
+        var failed = new WWWLoaderTask(_server.Url + "none", cacheFile + "2");
+        TaskManager.Instance.AddTask(failed);
+
+        Assert.True(TestServer.FramesUntil(() => done == 1 && failed.IsDone));
+        Run(0.1f);
+        Assert.Equal(1, done);
+        Assert.Equal("page text", task.Text);
+        Assert.Equal("page text", File.ReadAllText(cacheFile));
+        Assert.True(failed.IsError);
+        Assert.False(File.Exists(cacheFile + "2"));
+    }
+}
