@@ -43,9 +43,10 @@ public class BundleTests : GameTest
 
         Application.LoadLevel(Scenes.MainMenuScene);
         manager.UnloadBundle("kept");
+        var requests = _server.RangeStarts.Count;
         manager.LoadBundle("kept", 1, _server.Url + "kept");
         Assert.True(TestServer.FramesUntil(() => manager.AssetBundleIsLoaded("kept")));
-        Assert.Equal(2, _server.RangeStarts.Count);
+        Assert.Equal(requests, _server.RangeStarts.Count);
     }
 
     [Fact]
@@ -61,8 +62,9 @@ public class BundleTests : GameTest
         _server.ChunkDelayMs = 1000;
         var url = Bundle("slow", new string('x', 20000));
         Caching.CleanCache();
+        var requests = _server.RangeStarts.Count;
         manager.LoadBundle("slow", 1, url);
-        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == 3));
+        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == requests + 2));
         Assert.True(manager.AssetBundleIsLoading("slow"));
     }
 

@@ -97,7 +97,7 @@ public sealed class TestServer : IDisposable
         {
             if (watch.Elapsed.TotalSeconds > 10) return false;
             EngineHost.Frame(1 / 60f);
-            Thread.Sleep(2);
+            Thread.Sleep(10);
         }
         return true;
     }
