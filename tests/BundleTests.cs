@@ -50,22 +50,20 @@ public class BundleTests : GameTest
     }
 
     [Fact]
-    public void A_failed_or_slow_bundle_load_is_restarted()
+    public void A_slow_or_failed_bundle_load_is_restarted()
     {
         var manager = AssetBundlesManager.Instance;
+        _server.ChunkDelayMs = 1000;
+        manager.LoadBundle("slow", 1, Bundle("slow", System.Convert.ToBase64String(TestServer.Data(30000))));
+        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == 2));
+        Assert.True(manager.AssetBundleIsLoading("slow"));
+
+        _server.ChunkDelayMs = 0;
         manager.LoadBundle("late", 1, _server.Url + "late");
-        EngineHost.Frame(Dt);
-        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == 0 && manager.AssetBundleIsLoading("late")));
+        Run(0.1f);
+        Assert.True(manager.AssetBundleIsLoading("late"));
         Bundle("late", "late text");
         Assert.True(TestServer.FramesUntil(() => manager.AssetBundleIsLoaded("late")));
-
-        _server.ChunkDelayMs = 1000;
-        var url = Bundle("slow", new string('x', 20000));
-        Caching.CleanCache();
-        var requests = _server.RangeStarts.Count;
-        manager.LoadBundle("slow", 1, url);
-        Assert.True(TestServer.FramesUntil(() => _server.RangeStarts.Count == requests + 2));
-        Assert.True(manager.AssetBundleIsLoading("slow"));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public sealed class TestServer : IDisposable
                 try
                 {
                     var context = _listener.GetContext();
-                    ThreadPool.QueueUserWorkItem(_ => Serve(context));
+                    new Thread(() => Serve(context)) { IsBackground = true }.Start();
                 }
                 catch (Exception)
                 {
@@ -66,7 +66,7 @@ public sealed class TestServer : IDisposable
             }
             lock (RangeStarts) RangeStarts.Add(from);
             context.Response.ContentLength64 = body.Length - from;
-            for (var i = from; i < body.Length; i += 4096)
+            for (var i = from; i < body.Length && _listener.IsListening; i += 4096)
             {
                 context.Response.OutputStream.Write(body, i, Math.Min(4096, body.Length - i));
                 context.Response.OutputStream.Flush();

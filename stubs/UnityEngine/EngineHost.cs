@@ -568,8 +568,8 @@ namespace UnityEngine
             _pendingLoad = null;
             _inFrame = false;
             _building = false;
+            // The frame count goes on, as the game's statics that remember a frame outlive a reset.
             Time.time = Time.deltaTime = Time.fixedTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0;
-            Time.frameCount = 0;
             Time.timeScale = 1;
             SetScreen(1024, 768, 160);
             Screen.sleepTimeout = 0;
