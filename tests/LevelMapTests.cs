@@ -42,6 +42,7 @@ public class LevelMapTests : GameTest
         AppModel.LevelId = 1;
         ScenesLoadingHelper.LoadNextLevel();
         Assert.Equal("chapter2_level2", Application.loadedLevelName);
+        Assert.Equal("background_chapter2", GameObject.Find("Background").GetComponent<tk2dSprite>().SpriteName);
 
         AppModel.LevelId = 20;
         ScenesLoadingHelper.LoadNextLevel();

@@ -57,6 +57,7 @@ public class TutorialTests : GameTest
             var character = GameScenes.Make("Character", tutor.transform);
             character.AddComponent<tk2dSpriteAnimator>();
             tutor.AddComponent<TutorialCharacterController>();
+            GameScenes.Make("Finger", tutor.transform).AddComponent<tk2dSprite>().gameObject.AddComponent<TutorialFingerController>();
             gui.AddComponent<TutorialGUIController>();
         });
         Run(0.1f);
@@ -69,6 +70,13 @@ public class TutorialTests : GameTest
         character.Flip();
         Assert.Equal("Walking", Find("Tutor").GetComponentInChildren<tk2dSpriteAnimator>().ClipName);
         Assert.Equal(-1, Find("Tutor").transform.Find("Character").localScale.x);
+        var finger = Find("Finger").GetComponent<tk2dSprite>();
+        finger.color = new Color(1, 1, 1, 0.995f);
+        EngineHost.Frame(Dt);
+        Assert.Equal(0, finger.Builds);
+        finger.color = new Color(1, 1, 1, 0.5f);
+        EngineHost.Frame(Dt);
+        Assert.Equal(1, finger.Builds);
 
         Run(1);
         Tap("CloseTutorialButton");

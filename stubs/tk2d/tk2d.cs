@@ -13,10 +13,14 @@ public class tk2dBaseSprite : MonoBehaviour
     /// </summary>
     public Vector3 Size = Vector3.one;
     public string SpriteName;
+    /// <summary>
+    /// Stand-in only: how many times the sprite was rebuilt.
+    /// </summary>
+    [NonSerialized] public int Builds;
 
     public void SetSprite(string spriteName) { SpriteName = spriteName; }
 
-    public void Build() { }
+    public void Build() { Builds++; }
 
     public Bounds GetBounds() { return new Bounds(Vector3.zero, Size); }
 }
