@@ -44,6 +44,8 @@ public class FinishTests : GameTest
         Assert.Null(Find("FbView"));
         Assert.Contains(FlurryAgent.Instance.Events, e => e.Key == "SunAsked" && e.Value["chapter"] == "1");
         Assert.Equal(DateTime.Now.Date, DateTime.Parse(PlayerPrefs.GetString(IntegrationSettings.LastAskDateKey)).Date);
+        EngineHost.Language = SystemLanguage.Russian;
+        Assert.Equal("I finished 23 level in Foxy Quest. Play with me in cool game!", IntegrationSettings.PostMessage(23));
     }
 
     [Fact]

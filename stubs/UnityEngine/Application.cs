@@ -19,8 +19,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English,
-        Russian,
-        Unknown
+        Russian
     }
 
     public static class Application
@@ -135,7 +134,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static Touch[] touches { get { return (Touch[])current.Clone(); } }
-        public static int touchCount { get { return current.Length; } }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
     }
 
@@ -172,12 +170,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            int value;
-            return int.TryParse(GetString(key), out value) ? value : defaultValue;
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = value;
@@ -206,7 +198,7 @@ namespace UnityEngine
                 var bytes = File.ReadAllBytes(file);
                 if (Path.GetExtension(file).ToLowerInvariant() == ".png")
                     return new Texture2D(BigEndian(bytes, 16), BigEndian(bytes, 20)) { name = name };
-                return new TextAsset { name = name, bytes = bytes, text = System.Text.Encoding.UTF8.GetString(bytes) };
+                return new TextAsset { name = name, text = System.Text.Encoding.UTF8.GetString(bytes) };
             }
             return null;
         }

@@ -58,7 +58,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool isKinematic;
-        public float mass = 1;
         [NonSerialized] internal bool movedThisStep;
 
         public Vector3 position
@@ -67,15 +66,12 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
+        /// <summary>
+        /// A unit mass: a velocity change or an impulse adds at once, a force over a fixed step.
+        /// </summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.VelocityChange: velocity += force; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                default: velocity += force / mass * Time.fixedDeltaTime; break;
-            }
+            velocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         }
 
         /// <summary>

@@ -23,7 +23,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text;
-        public byte[] bytes;
     }
 
     public class Material : Object

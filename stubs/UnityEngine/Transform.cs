@@ -48,12 +48,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             var local = localPosition + localRotation * Vector3.Scale(localScale, point);

@@ -150,7 +150,7 @@ namespace UnityEngine
         {
             byte[] bytes;
             if (_unloaded || !_entries.TryGetValue(Path.GetFileNameWithoutExtension(name), out bytes)) return null;
-            return new TextAsset { name = name, bytes = bytes, text = Encoding.UTF8.GetString(bytes) };
+            return new TextAsset { name = name, text = Encoding.UTF8.GetString(bytes) };
         }
 
         public Object Load(string name, Type type)
