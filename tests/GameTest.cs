@@ -48,6 +48,14 @@ public abstract class GameTest : IDisposable
     protected static CharacterController PlayLevel(int chapter, int level)
     {
         ScenesLoadingHelper.LoadLevel(chapter, level);
+        return FirstFrame();
+    }
+
+    /// <summary>
+    /// A loaded level's first frame, then its character's landing.
+    /// </summary>
+    protected static CharacterController FirstFrame()
+    {
         EngineHost.Frame(Dt);
         GameScenes.LandCharacter();
         return UnityEngine.Object.FindObjectOfType<CharacterController>();
@@ -59,9 +67,7 @@ public abstract class GameTest : IDisposable
     protected static CharacterController Restart()
     {
         Find("GUI").SendMessage("OnRestartClick");
-        EngineHost.Frame(Dt);
-        GameScenes.LandCharacter();
-        return UnityEngine.Object.FindObjectOfType<CharacterController>();
+        return FirstFrame();
     }
 
     /// <summary>

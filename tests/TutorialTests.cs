@@ -19,8 +19,7 @@ public class TutorialTests : GameTest
             Tutorial<BaseTutorialController>("MoveTutorial", 0);
             Tutorial<StopingTutorialController>("StopTutorial", 6);
         });
-        EngineHost.Frame(Dt);
-        GameScenes.LandCharacter();
+        FirstFrame();
         Run(1.5f);
         Assert.NotNull(Find("MoveTutorial"));
 

@@ -506,7 +506,10 @@ namespace UnityEngine
                     Time.deltaTime = Time.fixedDeltaTime;
                     Send("FixedUpdate");
                     foreach (var go in Objects())
-                        if (go.activeInHierarchy && go.GetComponent<Rigidbody>() != null) go.GetComponent<Rigidbody>().Step(Time.fixedDeltaTime);
+                    {
+                        var body = go.GetComponent<Rigidbody>();
+                        if (body != null && go.activeInHierarchy) body.Step(Time.fixedDeltaTime);
+                    }
                 }
                 Time.deltaTime = frameDelta;
                 RunStarts();
