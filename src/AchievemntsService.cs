@@ -27,11 +27,10 @@ public class AchievemntsService : MonoBehaviour
     {
         // Stopped by name, which only works because it was started by the same string name.
         StopCoroutine("ProcessAchievements");
-        // Calling the iterator method directly does not run its body, so no final flush happens
-        // here.
-        ProcessAchievements();
+        // A last report, so what was done since the previous one is not lost.
         foreach (var achievement in _achievements)
         {
+            achievement.Process();
             achievement.OnDestroy();
         }
     }

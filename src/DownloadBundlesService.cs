@@ -260,13 +260,14 @@ public class DownloadBundlesService : AdvancedBehaviour
 
     public void CancelDownloadAssetBundle(DownloadBundleTask task) {
         // A queued task is just removed; the running one is aborted without saving progress, and
-        // the queue does not advance.
+        // the next queued one starts.
         if (_currentDownloadablePackage == null || _currentDownloadablePackage.BundleTask != task) {
             _downloadQueue.Remove(task);
         }
         else if (_currentDownloadablePackage != null) {
             _currentDownloadablePackage.Operation.Abort();
             _currentDownloadablePackage = null;
+            if (!IsPaused) StartDownloadNextBundleFromQueue();
         }
     }
 }

@@ -43,8 +43,8 @@ public class NumderLabel
         
         _drawRect =  new NumberInfo[NumderCount];
         float numberSize;
-        // Integer division of the texture width by its height.
-        int numderRatio = _numbers.width/_numbers.height;
+        // One glyph's width over its height, in integer division.
+        int numderRatio = _numbers.width/NumbersLength/_numbers.height;
         // Cells are square. Their size is the rect height, unless seven cells of that size would
         // overflow the width.
         if (drawRect.height*numderRatio*NumderCount > drawRect.width)

@@ -28,8 +28,8 @@ public class Statistic : MonoBehaviour
     {
         if (_isInited)
         {
-            // Marks the duplicate so its OnDestroy does not end the session owned by the surviving
-            // instance.
+            // Marks the duplicate so it neither ends the session owned by the surviving instance nor
+            // touches its log callback.
             _notSend = true;
             Destroy(gameObject);
             return;
@@ -44,12 +44,12 @@ public class Statistic : MonoBehaviour
 
     private void OnEnable()
     {
-        Application.RegisterLogCallback(HandleLog);
+        if (!_notSend) Application.RegisterLogCallback(HandleLog);
     }
 
     private void OnDisable()
     {
-        Application.RegisterLogCallback(null);
+        if (!_notSend) Application.RegisterLogCallback(null);
     }
 
     private void HandleLog(string logString, string stackTrace, LogType type)

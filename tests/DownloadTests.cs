@@ -49,7 +49,7 @@ public class DownloadTests : GameTest
     }
 
     [Fact]
-    public void A_wrong_MD5_restarts_the_download()
+    public void A_wrong_MD5_restarts_the_download_and_a_cancel_starts_the_next_bundle()
     {
         var service = DownloadBundlesService.Instance;
         var task = Task("bundle", 3000, "0123456789abcdef0123456789abcdef");
@@ -57,8 +57,10 @@ public class DownloadTests : GameTest
         Assert.True(TestServer.FramesUntil(() => _log.FindAll(line => line == "bundle started").Count >= 3));
         Assert.DoesNotContain("bundle done 3000", _log);
         Assert.Contains("bundle saved 3000", _log);
+        service.DownloadAssetBundle(Task("next", 1000));
         service.CancelDownloadAssetBundle(task);
-        Assert.False(service.HasWork);
+        Assert.True(TestServer.FramesUntil(() => !service.HasWork));
+        Assert.Contains("next done 1000", _log);
     }
 
     [Fact]

@@ -75,7 +75,7 @@ public class GuiHelperTests : GameTest
         EngineHost.Frame(Dt);
         label.Draw();
         Assert.Equal(new[] { 0.7f, 0, 0.4f }, EngineHost.Drawn.Select(d => d.TexCoords.x).ToArray());
-        Assert.Equal(new Rect(600, 0, 100, 100), EngineHost.Drawn[0].Rect);
+        Assert.Equal(new Rect(650, 0, 50, 50), EngineHost.Drawn[0].Rect);
     }
 
     [Fact]

@@ -36,10 +36,15 @@ public class ServicesTests : GameTest
         AppModel.LevelState.CharacterDied = 2;
         Run(5);
         Assert.Equal(3, actions["character_died"]);
+
+        EngineHost.Trigger(character, Find("Saw"));
+        Run(1);
+        Application.LoadLevel(Scenes.MainMenuScene);
+        Assert.Equal(4, actions["character_died"]);
     }
 
     [Fact]
-    public void One_analytics_session_is_ended_and_restarted_on_pause_and_ten_errors_are_reported()
+    public void One_analytics_session_is_ended_and_restarted_on_pause_and_ten_errors_are_reported_after_a_menu_revisit()
     {
         ResetSingleton<Statistic>("_isInited", false);
         Application.LoadLevel(Scenes.MainMenuScene);
@@ -47,11 +52,6 @@ public class ServicesTests : GameTest
         var flurry = FlurryAgent.Instance;
         Assert.True(flurry.SessionActive);
         Assert.Equal("ANDROID_FLURRY_KEY", flurry.ApiKey);
-
-        for (var i = 0; i < 12; i++) Debug.LogError("failure " + i);
-        Debug.LogWarning("not an error");
-        Assert.Equal(10, flurry.Errors.Count);
-        Assert.Equal("Error_10", flurry.Errors[9]);
 
         EngineHost.SetApplicationPaused(true);
         Assert.False(flurry.SessionActive);
@@ -62,6 +62,11 @@ public class ServicesTests : GameTest
         Run(0.1f);
         Assert.Equal(2, flurry.SessionsStarted);
         Assert.True(flurry.SessionActive);
+
+        for (var i = 0; i < 12; i++) Debug.LogError("failure " + i);
+        Debug.LogWarning("not an error");
+        Assert.Equal(10, flurry.Errors.Count);
+        Assert.Equal("Error_10", flurry.Errors[9]);
     }
 
     [Fact]
