@@ -34,6 +34,7 @@ public class WalkingTests : GameTest
     {
         var character = PlayLevel(1, 1);
         Swipe(10);
+        Assert.False(character.IsMoving);
         var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
         Touch(TouchPhase.Began, start);
         Touch(TouchPhase.Moved, start + new Vector2(30, 60));

@@ -462,9 +462,9 @@ namespace UnityEngine
         /// Each of the two objects gets the message with a Collision naming the other; the normal
         /// points from b toward a as a sees it, and the other way for b.
         /// </summary>
-        public static void Collide(GameObject a, GameObject b, Vector3 normalOnA, string message = "OnCollisionEnter", Vector3? point = null)
+        public static void Collide(GameObject a, GameObject b, Vector3 normalOnA, string message = "OnCollisionEnter")
         {
-            var at = point ?? (a.transform.position + b.transform.position) / 2;
+            var at = (a.transform.position + b.transform.position) / 2;
             a.SendMessage(message, new Collision { gameObject = b, contacts = new[] { new ContactPoint { normal = normalOnA, point = at } } });
             b.SendMessage(message, new Collision { gameObject = a, contacts = new[] { new ContactPoint { normal = -normalOnA, point = at } } });
         }

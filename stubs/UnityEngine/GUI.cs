@@ -60,7 +60,6 @@ namespace UnityEngine
     {
         public Rect Rect;
         public string Text;
-        public Texture Texture;
         public Rect TexCoords;
     }
 
@@ -76,14 +75,12 @@ namespace UnityEngine
             return new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y));
         }
 
-        private static Rect Draw(Rect rect, string text, Texture texture = null, Rect texCoords = new Rect())
+        private static Rect Draw(Rect rect, string text, Rect texCoords = new Rect())
         {
             var onScreen = ToScreen(rect);
-            EngineHost.Drawn.Add(new GUIDrawn { Rect = onScreen, Text = text, Texture = texture, TexCoords = texCoords });
+            EngineHost.Drawn.Add(new GUIDrawn { Rect = onScreen, Text = text, TexCoords = texCoords });
             return onScreen;
         }
-
-        public static void Label(Rect position, string text) { Draw(position, text); }
 
         public static void Label(Rect position, string text, GUIStyle style) { Draw(position, text); }
 
@@ -95,7 +92,7 @@ namespace UnityEngine
 
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
         {
-            Draw(position, null, image, texCoords);
+            Draw(position, null, texCoords);
         }
     }
 

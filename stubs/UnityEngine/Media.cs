@@ -30,8 +30,7 @@ namespace UnityEngine
 
     public enum AnimationCullingType
     {
-        AlwaysAnimate,
-        BasedOnRenderers
+        AlwaysAnimate
     }
 
     public class Animation : Behaviour

@@ -162,7 +162,6 @@ namespace UnityEngine
         public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
         public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
     }
 
@@ -193,8 +192,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal List<Coroutine> coroutines = new List<Coroutine>();
-
-        public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 
         public Coroutine StartCoroutine(string methodName)
         {

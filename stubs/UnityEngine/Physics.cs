@@ -48,8 +48,6 @@ namespace UnityEngine
 
     public enum ForceMode
     {
-        Force,
-        Acceleration,
         Impulse,
         VelocityChange
     }
@@ -67,11 +65,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A unit mass: a velocity change or an impulse adds at once, a force over a fixed step.
+        /// A unit mass: a velocity change or an impulse adds at once.
         /// </summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
+            velocity += force;
         }
 
         /// <summary>

@@ -98,7 +98,6 @@ namespace UnityEngine
 
     public class GUITexture : Behaviour
     {
-        public Texture texture;
         public Rect pixelInset;
     }
 
