@@ -19,12 +19,13 @@ public class ActionQueue : MonoBehaviour
 
     void Update()
     {
-        // Other threads block in AddAction while the queued actions run.
+        // Other threads block in AddAction while the queued actions run; an action queued by one
+        // of them on this thread runs in the same pass.
         lock (_actionsQueue)
         {
-            foreach (var action in _actionsQueue)
+            for (int i = 0; i < _actionsQueue.Count; i++)
             {
-                action();
+                _actionsQueue[i]();
             }
             _actionsQueue.Clear();
         }

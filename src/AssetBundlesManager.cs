@@ -86,17 +86,17 @@ public class AssetBundlesManager : AdvancedBehaviour
         // The timeout grows with the number of active loaders, since they load one at a time; e.g.
         // with 3 loaders, each gets 3 s from its start.
         var totalLoadersCount = _bundleLoaders.Count;
-        // A loader with an error is restarted every time. The timeout only triggers a restart for
-        // a first attempt.
+        // A first attempt is restarted once on an error or a timeout; a restarted loader that fails
+        // finishes without a bundle.
         foreach (var bundleId in _bundleLoaders.Keys)
         {
             //Timeout for fast loading from cash. If it costs any time to load bytes from
             //drive then load more adequate
-            if (_bundleLoaders[bundleId].Loader.error != null
+            if ((_bundleLoaders[bundleId].Loader.error != null
                 ||
-                (Time.realtimeSinceStartup - _bundleLoaders[bundleId].StartTime >=
-                 totalLoadersCount*LoadFromCashTimeoutForOneLoader
-                 && !_bundleLoaders[bundleId].IsRestarted))
+                Time.realtimeSinceStartup - _bundleLoaders[bundleId].StartTime >=
+                 totalLoadersCount*LoadFromCashTimeoutForOneLoader)
+                 && !_bundleLoaders[bundleId].IsRestarted)
             {
                 Debug.LogWarning("Error on loading bundle: " + bundleId +
                                  " error: " + _bundleLoaders[bundleId].Loader.error +
@@ -116,7 +116,7 @@ public class AssetBundlesManager : AdvancedBehaviour
                 {
                     _assetsBundles.Add(bundleId, _bundleLoaders[bundleId].Loader.assetBundle);
                 }
-                else if (_bundleLoaders[bundleId].BackLoader.assetBundle != null)
+                else if (_bundleLoaders[bundleId].BackLoader != null && _bundleLoaders[bundleId].BackLoader.assetBundle != null)
                 {
                     _assetsBundles.Add(bundleId, _bundleLoaders[bundleId].BackLoader.assetBundle);
                 }
@@ -145,6 +145,8 @@ public class AssetBundlesManager : AdvancedBehaviour
             // The callback is read before removal and invoked afterwards. At that point the bundle
             // counts as loaded and no longer loading.
             var callBack = _bundleLoaders[bundleId].Callback;
+            _bundleLoaders[bundleId].Loader.Dispose();
+            if (_bundleLoaders[bundleId].BackLoader != null) _bundleLoaders[bundleId].BackLoader.Dispose();
             _bundleLoaders.Remove(bundleId);
             if (callBack != null)
             {
@@ -229,6 +231,12 @@ public class AssetBundlesManager : AdvancedBehaviour
     /// </summary>
     public void RegisterAssetBundle(string bundleName, AssetBundle bundle, bool unloadOnSceneChange = true)
     {
+        // As in LoadBundle, the keep flag is recorded even when the name is already registered.
+        if (!unloadOnSceneChange && !_unloadableBundleIds.Exists(s => s == bundleName))
+        {
+            _unloadableBundleIds.Add(bundleName);
+        }
+
         // A name that is already registered keeps its first bundle.
         if (AssetBundleIsLoaded(bundleName))
         {

@@ -26,7 +26,7 @@ public class DbAccess
 
     //Close database connection
     public void CloseSqlConnection () {
-        // Only the most recent command is disposed, since each query replaces _dbCommand.
+        // Earlier commands were disposed as each query replaced _dbCommand; this is the last one.
         if (_dbCommand != null) _dbCommand.Dispose();
         _dbCommand = null;
         if (_dbConnection != null) _dbConnection.Close();
@@ -36,6 +36,7 @@ public class DbAccess
     // execute the given query and return the result as dataReader
     // (call CloseSql() after using the reader!)
     public SqliteDataReader ExecuteQuery(string sqlQuery) {
+        if (_dbCommand != null) _dbCommand.Dispose();
         _dbCommand = _dbConnection.CreateCommand();
         _dbCommand.CommandText = sqlQuery;
         return _dbCommand.ExecuteReader();
@@ -43,6 +44,7 @@ public class DbAccess
 
     // execute the query
     public void Execute(string sqlQuery) {
+        if (_dbCommand != null) _dbCommand.Dispose();
         _dbCommand = _dbConnection.CreateCommand();
         _dbCommand.CommandText = sqlQuery;
         _dbCommand.ExecuteNonQuery();
@@ -50,6 +52,7 @@ public class DbAccess
 
     // create a command whose @p0, @p1, ... placeholders are bound to the given values
     private SqliteCommand CreateCommand(string sqlQuery, List<string> parameters) {
+        if (_dbCommand != null) _dbCommand.Dispose();
         _dbCommand = _dbConnection.CreateCommand();
         _dbCommand.CommandText = sqlQuery;
         for (int i = 0; i < parameters.Count; i++) {
@@ -116,13 +119,12 @@ public class DbAccess
             query += cols[i];
         }
 
-        // The first value goes into the SQL text as is; the rest are bound from @p0. Example: cols
-        // {id, name, score} and values {"5", "x", "7"} give VALUES (5, @p0, @p1). An empty values
-        // array throws here.
-        query = query + ") VALUES (" + values[0];
+        // Every value is bound from @p0. Example: cols {id, name, score} and values {"5", "x", "7"}
+        // give VALUES (@p0, @p1, @p2).
+        query = query + ") VALUES (";
         List<string> parameters = new List<string>();
 
-        for (int i = 1; i < values.Length; i++) {
+        for (int i = 0; i < values.Length; i++) {
             if (i > 0) {
                 query += ", ";
             }
@@ -237,8 +239,9 @@ public class DbAccess
         }
         query += ";";
         SqliteDataReader reader = ExecuteQuery(query);
-        // An aggregate without GROUP BY returns one row, and SUM over no matching rows gives NULL.
-        int result = reader.Read() ? reader.GetInt32(0) : 0;
+        // An aggregate without GROUP BY returns one row, and SUM over no matching rows gives NULL,
+        // read as 0.
+        int result = reader.Read() && !reader.IsDBNull(0) ? reader.GetInt32(0) : 0;
         reader.Close();
         return result;
     }

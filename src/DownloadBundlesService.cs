@@ -51,19 +51,18 @@ public class DownloadBundlesService : AdvancedBehaviour
     #region Properties
     public long TotalBytesDownloaded {
         get {
-            // Estimates this run's bytes for the current bundle by scaling Progress by the part
-            // not on disk at the start. Example: size 1000, resumed from 400, 700 bytes on disk
-            // gives 0.7 × 600 = 420.
-            long bytesFromCurrent = _currentDownloadablePackage != null ? (long)(_currentDownloadablePackage.Operation.Progress * (_currentDownloadablePackage.BundleTask.BundleInfo.BundleSize - _startPackageFromByte)) : 0;
+            // Estimates this run's bytes for the current bundle from Progress, less the part on disk
+            // at the start. Example: size 1000, resumed from 400, 700 bytes on disk gives 300.
+            long bytesFromCurrent = _currentDownloadablePackage != null ? Math.Max(0, (long)(_currentDownloadablePackage.Operation.Progress * _currentDownloadablePackage.BundleTask.BundleInfo.BundleSize) - _startPackageFromByte) : 0;
             return _totalBytesDownloaded + bytesFromCurrent;
         }
     }
 
     public long TotalBytesNotDownloaded {
         get {
-            // Remaining work is the current bundle's full size minus that estimate, plus the full
-            // size of every queued bundle.
-            long bytesFromCurrent = _currentDownloadablePackage != null ? _currentDownloadablePackage.BundleTask.BundleInfo.BundleSize - (long)(_currentDownloadablePackage.Operation.Progress * (_currentDownloadablePackage.BundleTask.BundleInfo.BundleSize - _startPackageFromByte)) : 0;
+            // Remaining work is the part of the current bundle not on disk, plus the full size of
+            // every queued bundle.
+            long bytesFromCurrent = _currentDownloadablePackage != null ? _currentDownloadablePackage.BundleTask.BundleInfo.BundleSize - (long)(_currentDownloadablePackage.Operation.Progress * _currentDownloadablePackage.BundleTask.BundleInfo.BundleSize) : 0;
             foreach (var queued in _downloadQueue) {
                 bytesFromCurrent += queued.BundleInfo.BundleSize;
             }
@@ -146,36 +145,38 @@ public class DownloadBundlesService : AdvancedBehaviour
         // Each attempt gets a new DownloadService and FileDownloader; their callbacks are handed
         // to the ActionQueue.
         var service = new DownloadService(_actionQueue);
+        DownloadService.DownloadCallback onError = (data) => {
+            Debug.LogError("Download error: " + data);
+            // The first error restarts automatically and later ones stop for the user. The
+            // count is reset only by RestartCurrentTask(true), not on success, so it spans
+            // every bundle in the session.
+            _errorsCount++;
+            if (_errorsCount <= 1) {
+                Debug.LogWarning("Automatic restart downloading current task!");
+                RestartCurrentTask(false);
+            }
+            else {
+                Debug.LogWarning("Stop downloading, whaiting user action!");
+                Error = data.ToString();
+                // The package stays current after this abort, so HasWork stays true and the
+                // queue does not advance until a restart or cancel.
+                _currentDownloadablePackage.Operation.Abort();
+                if (task.OnError != null) task.OnError();
+            }
+        };
         _currentDownloadablePackage.Operation = service.Download(task.BundleInfo.BundleUrl, task.PathToSave, task.BundleInfo.BundleId + ".unity3d", _startPackageFromByte, 
                                     (data) => {
-            // A null or empty Md5 skips verification; on a mismatch the task restarts without
-            // resetting the error count.
+            // A null or empty Md5 skips verification; a mismatch counts as a download error, and
+            // the file is downloaded again from its first byte.
             if (string.IsNullOrEmpty(task.Md5) || Md5Utils.CheckMD5(task.PathToSave + "/" + task.BundleInfo.BundleId + ".unity3d", task.Md5))
                 OnPackageDownloaded(task);
             else {
                 Debug.LogError("Error on checking MD5 summ of file " + task.BundleInfo.BundleId + ". Restarting downloading.");
-                RestartCurrentTask(false);
+                task.CurrentBytesDownloaded = 0;
+                onError("MD5 mismatch");
             }
         },
-                                    (data) => {
-                Debug.LogError("Download error: " + data);
-                // The first error restarts automatically and later ones stop for the user. The
-                // count is reset only by RestartCurrentTask(true), not on success, so it spans
-                // every bundle in the session.
-                _errorsCount++;
-                if (_errorsCount <= 1) {
-                    Debug.LogWarning("Automatic restart downloading current task!");
-                    RestartCurrentTask(false);
-                }
-                else {
-                    Debug.LogWarning("Stop downloading, whaiting user action!");
-                    Error = data.ToString();
-                    // The package stays current after this abort, so HasWork stays true and the
-                    // queue does not advance until a restart or cancel.
-                    _currentDownloadablePackage.Operation.Abort();
-                    if (task.OnError != null) task.OnError();
-                }
-                                });
+                                    onError);
         if (task.OnDownloadingStarted != null) task.OnDownloadingStarted();
     }
 
@@ -205,7 +206,8 @@ public class DownloadBundlesService : AdvancedBehaviour
 
         // The restarted task resumes from task.CurrentBytesDownloaded, which this method does not
         // change.
-        _currentDownloadablePackage.BundleTask.SaveProgressOnAbort(_currentDownloadablePackage.Operation.DownloadedFileBytes);
+        if (_currentDownloadablePackage.BundleTask.SaveProgressOnAbort != null)
+            _currentDownloadablePackage.BundleTask.SaveProgressOnAbort(_currentDownloadablePackage.Operation.DownloadedFileBytes);
         _currentDownloadablePackage.Operation.Abort();
         // Cleared first so DownloadAssetBundle starts the task at once instead of queueing it.
         _currentDownloadablePackage = null;

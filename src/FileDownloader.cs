@@ -121,20 +121,23 @@ public class FileDownloader
 
                 _downloadLenght = bytesForSkip;
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                // A server that ignores the range sends the whole file, which is written from byte 0.
+                if (response.StatusCode != HttpStatusCode.PartialContent) _downloadLenght = bytesForSkip = 0;
                 _networkStream = response.GetResponseStream();
                 // The total counts the skipped bytes. Example: offset 300 plus ContentLength 700
                 // gives 1000. Convert.ToInt32 throws for lengths above Int32.MaxValue, which ends
-                // in the error path.
-                _contentLength = _downloadLenght + Convert.ToInt32(response.ContentLength);
+                // in the error path. An unknown length (-1) reads until the stream ends.
+                _contentLength = response.ContentLength < 0 ? int.MaxValue : _downloadLenght + Convert.ToInt32(response.ContentLength);
             }
 
             
 
             if(IsAborted) return;
             lock (_lock) {
-                // OpenOrCreate keeps the existing bytes, and the seek makes new data overwrite
-                // from the offset.
+                // OpenOrCreate keeps the existing bytes up to the offset, and the seek makes new data
+                // follow them.
                 _fileStream = new FileStream(_downloadedFilePath, FileMode.OpenOrCreate);
+                _fileStream.SetLength(bytesForSkip);
                 if (bytesForSkip > 0)
                     _fileStream.Seek(bytesForSkip, SeekOrigin.Begin);
                 
@@ -147,9 +150,15 @@ public class FileDownloader
                     continue;
                 }
                 
-                // The loop ends when the byte count reaches the total, not when Read returns 0.
+                // The loop ends when the byte count reaches the total. A stream that ends before it
+                // is an error, unless the total was unknown.
                 if (_downloadLenght < _contentLength) {
                     _bytesRead = _networkStream.Read(buffer, 0, buffer.Length);
+                    if (_bytesRead == 0 && _isDownloading) {
+                        if (_contentLength != int.MaxValue) throw new IOException("Connection closed after " + _downloadLenght + " of " + _contentLength + " bytes");
+                        lock (this) { _contentLength = _downloadLenght; }
+                        continue;
+                    }
 
                     lock (_lock) {
                         // Re-checked after the blocking Read, so bytes that arrive after Abort are

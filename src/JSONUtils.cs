@@ -8,7 +8,8 @@ public static class JSONUtils
 	/// <summary>
 	/// Exact type matches only. int and long are written raw, and float and double with eight fixed
 	/// decimals in invariant culture (1.5 gives 1.50000000). Nested Dictionary&lt;string,
-	/// object&gt; and ArrayList recurse. Everything else is quoted via ToString.
+	/// object&gt; and ArrayList recurse. Everything else is quoted via ToString. Keys and quoted
+	/// values are escaped.
 	/// </summary>
 	public static string ConvertToJSON(Dictionary<string, object> args)
 	{
@@ -28,7 +29,7 @@ public static class JSONUtils
 			if (kvp.Value == null)
 			{
 				sb.Append("\"");
-				sb.Append(kvp.Key);
+				sb.Append(Escape(kvp.Key));
 				sb.Append("\":");
 				sb.Append("null");
 			}
@@ -36,7 +37,7 @@ public static class JSONUtils
 			{
 				System.Type type = kvp.Value.GetType();
 				sb.Append("\"");
-				sb.Append(kvp.Key);
+				sb.Append(Escape(kvp.Key));
 				sb.Append("\":");
 				if (type == typeof(int) || type == typeof(long))
 				{
@@ -57,13 +58,13 @@ public static class JSONUtils
 				else if (type == typeof(string))
 				{
 					sb.Append("\"");
-					sb.Append(kvp.Value);
+					sb.Append(Escape(kvp.Value));
 					sb.Append("\"");
 				}
 				else
 				{
 					sb.Append("\"");
-					sb.Append(kvp.Value);
+					sb.Append(Escape(kvp.Value));
 					sb.Append("\"");
 				}
 			}
@@ -118,13 +119,13 @@ public static class JSONUtils
 				else if (type == typeof(string))
 				{
 					sb.Append("\"");
-					sb.Append(arg);
+					sb.Append(Escape(arg));
 					sb.Append("\"");
 				}
 				else
 				{
 					sb.Append("\"");
-					sb.Append(arg);
+					sb.Append(Escape(arg));
 					sb.Append("\"");
 				}
 			}
@@ -135,6 +136,29 @@ public static class JSONUtils
 			sb.Append("[");
 		}
 		sb.Append("]");
+		return sb.ToString();
+	}
+
+	// Quotes and backslashes get a backslash; control characters become \uXXXX.
+	private static string Escape(object value)
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (char c in value.ToString())
+		{
+			if (c == '"' || c == '\\')
+			{
+				sb.Append('\\');
+				sb.Append(c);
+			}
+			else if (c < ' ')
+			{
+				sb.Append(string.Format("\\u{0:x4}", (int)c));
+			}
+			else
+			{
+				sb.Append(c);
+			}
+		}
 		return sb.ToString();
 	}
 }

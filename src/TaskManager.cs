@@ -43,7 +43,7 @@ public class TaskManager : MonoBehaviour
             // Created on first access; Awake keeps it across scene loads.
             if (_instance == null)
             {
-                var g = Instantiate(new GameObject()) as GameObject;
+                var g = new GameObject();
                 g.name = "TaskManager";
                 g.AddComponent<TaskManager>();
                 _instance = g.GetComponent<TaskManager>();

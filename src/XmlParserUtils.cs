@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using UnityEngine;
@@ -12,10 +13,15 @@ public static class XmlParserUtils
         {
             case ContentLocation.External:
                 return XmlReader.Create(filePath);
-            // Any location other than External is read from a TextAsset under Resources.
+            // Any location other than External is read from a TextAsset under Resources; a missing
+            // one gives null.
             default:
                 var resource = Resources.Load(filePath) as TextAsset;
-                if (resource == null) Debug.LogError("Can't load local resource from " + filePath);
+                if (resource == null)
+                {
+                    Debug.LogError("Can't load local resource from " + filePath);
+                    return null;
+                }
                 return XmlReader.Create(new StringReader(resource.text));
         }
     }
@@ -26,7 +32,7 @@ public static class XmlParserUtils
     {
         var str = reader[attribute];
         // A missing attribute yields -1, which cannot be told apart from a stored -1. Parsing uses
-        // the current culture.
-        value = str != null ? (float)double.Parse(str) : -1;
+        // the invariant culture, as the XML is written.
+        value = str != null ? (float)double.Parse(str, CultureInfo.InvariantCulture) : -1;
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 public class XmlUtil
@@ -6,7 +7,7 @@ public class XmlUtil
 	{
 		var s = reader[name];
 		// Fractional values parse here; GetInt truncates them toward zero, so "2.9" gives 2.
-		return s == null ? defValue : (float)double.Parse(s);
+		return s == null ? defValue : (float)double.Parse(s, CultureInfo.InvariantCulture);
 	}
 	
 	public static int GetInt(XmlReader reader, string name, int defValue)

@@ -37,8 +37,10 @@ public class BundleTests : GameTest
         Assert.Equal(1, loaded);
         Assert.Equal("kept text", ((TextAsset)manager.GetAssetBundle("kept").Load("config")).text);
 
+        manager.RegisterAssetBundle("registered", new AssetBundle(), false);
         manager.UnloadAllBundles();
         Assert.True(manager.AssetBundleIsLoaded("kept"));
+        Assert.True(manager.AssetBundleIsLoaded("registered"));
         Assert.False(manager.AssetBundleIsLoaded("dropped"));
 
         Application.LoadLevel(Scenes.MainMenuScene);
@@ -50,7 +52,7 @@ public class BundleTests : GameTest
     }
 
     [Fact]
-    public void A_slow_or_failed_bundle_load_is_restarted()
+    public void A_slow_or_failed_bundle_load_is_restarted_once()
     {
         var manager = AssetBundlesManager.Instance;
         _server.ChunkDelayMs = 1000;
@@ -59,11 +61,13 @@ public class BundleTests : GameTest
         Assert.True(manager.AssetBundleIsLoading("slow"));
 
         _server.ChunkDelayMs = 0;
-        manager.LoadBundle("late", 1, _server.Url + "late");
-        Run(0.1f);
-        Assert.True(manager.AssetBundleIsLoading("late"));
-        Bundle("late", "late text");
-        Assert.True(TestServer.FramesUntil(() => manager.AssetBundleIsLoaded("late")));
+        var finished = 0;
+        manager.LoadBundle("missing", 1, _server.Url + "missing", true, () => finished++);
+        lock (_server.Files) _server.Files["text"] = Encoding.UTF8.GetBytes("not a bundle");
+        manager.LoadBundle("text", 1, _server.Url + "text", true, () => finished++);
+        Assert.True(TestServer.FramesUntil(() => finished == 2));
+        Assert.False(manager.AssetBundleIsLoading("missing"));
+        Assert.False(manager.AssetBundleIsLoaded("missing") || manager.AssetBundleIsLoaded("text"));
     }
 
     [Fact]

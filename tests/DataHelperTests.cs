@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using UnityEngine;
@@ -15,10 +16,12 @@ public class DataHelperTests : GameTest
             { "int", 3 }, { "long", 4L }, { "float", 1.5f }, { "double", 0.25 }, { "text", "hi" }, { "none", null }, { "flag", true },
             { "nested", new Dictionary<string, object> { { "a", 1 } } },
             { "list", new ArrayList { 1, "b", null, new ArrayList() } },
-            { "empty", new Dictionary<string, object>() }
+            { "empty", new Dictionary<string, object>() },
+            { "say \"it\"", new ArrayList { "a\\b\nc" } }
         });
         Assert.Equal("{\"int\":3,\"long\":4,\"float\":1.50000000,\"double\":0.25000000,\"text\":\"hi\",\"none\":null,\"flag\":\"True\"," +
-                     "\"nested\":{\"a\":1},\"list\":[1,\"b\",null,[]],\"empty\":{}}", json);
+                     "\"nested\":{\"a\":1},\"list\":[1,\"b\",null,[]],\"empty\":{}," +
+                     "\"say \\\"it\\\"\":[\"a\\\\b\\u000ac\"]}", json);
     }
 
     [Fact]
@@ -34,12 +37,27 @@ public class DataHelperTests : GameTest
         XmlParserUtils.TryGetFloatValue(external, "missing", out speed);
         Assert.Equal(-1, speed);
 
+        Assert.Null(XmlParserUtils.CreateReader("Data/none", ContentLocation.Internal));
         var internalReader = XmlParserUtils.CreateReader("Data/levels", ContentLocation.Internal);
         internalReader.ReadToFollowing("level");
-        Assert.Equal(2.9f, XmlUtil.GetFloat(internalReader, "speed", 0));
-        Assert.Equal(2, XmlUtil.GetInt(internalReader, "speed", 0));
-        Assert.Equal(-9, XmlUtil.GetInt(internalReader, "gravity", 0));
-        Assert.Equal(7, XmlUtil.GetInt(internalReader, "missing", 7));
+        var culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Assert.Equal(2.9f, XmlUtil.GetFloat(internalReader, "speed", 0));
+            Assert.Equal(2, XmlUtil.GetInt(internalReader, "speed", 0));
+            Assert.Equal(-9, XmlUtil.GetInt(internalReader, "gravity", 0));
+            Assert.Equal(7, XmlUtil.GetInt(internalReader, "missing", 7));
+            XmlParserUtils.TryGetFloatValue(internalReader, "speed", out speed);
+            Assert.Equal(2.9f, speed);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

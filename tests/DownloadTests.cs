@@ -49,14 +49,13 @@ public class DownloadTests : GameTest
     }
 
     [Fact]
-    public void A_wrong_MD5_restarts_the_download_and_a_cancel_starts_the_next_bundle()
+    public void A_wrong_MD5_restarts_the_download_once_and_a_cancel_starts_the_next_bundle()
     {
         var service = DownloadBundlesService.Instance;
         var task = Task("bundle", 3000, "0123456789abcdef0123456789abcdef");
         service.DownloadAssetBundle(task);
-        Assert.True(TestServer.FramesUntil(() => _log.FindAll(line => line == "bundle started").Count >= 3));
-        Assert.DoesNotContain("bundle done 3000", _log);
-        Assert.Contains("bundle saved 3000", _log);
+        Assert.True(TestServer.FramesUntil(() => service.IsError));
+        Assert.Equal(new[] { "bundle started", "bundle saved 3000", "bundle started", "bundle error" }, _log);
         service.DownloadAssetBundle(Task("next", 1000));
         service.CancelDownloadAssetBundle(task);
         Assert.True(TestServer.FramesUntil(() => !service.HasWork));
@@ -81,17 +80,39 @@ public class DownloadTests : GameTest
     }
 
     [Fact]
-    public void A_download_resumes_from_its_byte_offset()
+    public void A_download_resumes_from_its_byte_offset_and_replaces_stale_or_corrupt_bytes()
     {
-        var task = Task("resumed", 10000);
-        Directory.CreateDirectory(_folder);
-        File.WriteAllBytes(Path.Combine(_folder, "resumed.unity3d"), _server.Files["resumed"][..6000]);
-        task.CurrentBytesDownloaded = 6000;
         var service = DownloadBundlesService.Instance;
-        service.DownloadAssetBundle(task);
-        Assert.True(TestServer.FramesUntil(() => !service.HasWork));
-        Assert.Equal(new[] { 6000 }, _server.RangeStarts);
-        Assert.Equal(_server.Files["resumed"], Saved("resumed"));
+        Directory.CreateDirectory(_folder);
+        void Download(string id, byte[] onDisk, int offset, params int[] rangeStarts)
+        {
+            var task = Task(id, 10000);
+            File.WriteAllBytes(Path.Combine(_folder, id + ".unity3d"), onDisk);
+            task.CurrentBytesDownloaded = offset;
+            _server.RangeStarts.Clear();
+            service.DownloadAssetBundle(task);
+            Assert.True(TestServer.FramesUntil(() => !service.HasWork));
+            Assert.Equal(rangeStarts, _server.RangeStarts);
+            Assert.Equal(_server.Files[id], Saved(id));
+        }
+        Download("resumed", TestServer.Data(10000)[..6000], 6000, 6000);
+        _server.Chunked = true;
+        Download("stale", TestServer.Data(30000), 0, 0);
+        _server.Chunked = false;
+        _server.IgnoreRange = true;
+        Download("whole", TestServer.Data(10000)[..6000], 6000, 0);
+        _server.IgnoreRange = false;
+        Download("corrupt", new byte[6000], 6000, 6000, 0);
+    }
+
+    [Fact]
+    public void An_action_queued_by_a_queued_action_runs_in_the_same_frame()
+    {
+        var queue = DownloadBundlesService.Instance.GetComponent<ActionQueue>();
+        var ran = 0;
+        queue.AddAction(() => queue.AddAction(() => ran++));
+        Run(3 * Dt);
+        Assert.Equal(1, ran);
     }
 
     [Fact]

@@ -105,4 +105,21 @@ public class SaveDataTests : GameTest
         Assert.True(Db.GetPlayerInfo().SoundIsEnabled);
         Assert.NotNull(Db.GetLocationInfo(1, 1));
     }
+
+    [Fact]
+    public void Specific_inserts_bind_every_value_and_a_sum_over_no_rows_is_zero()
+    {
+        var db = new DbAccess();
+        db.OpenDB("helpers.db");
+        db.SafeCreateTable("items", new[] { "name", "count" }, new[] { "TEXT", "INTEGER" });
+        db.InsertIntoSpecific("items", new[] { "name", "count" }, new[] { "it's", "3" });
+        db.InsertIntoSpecific("items", new[] { "count", "name" }, new[] { "4", "b" });
+        Assert.Equal(7, db.Sum("items", "count", null));
+        Assert.Equal(0, db.Sum("items", "count", "name='none'"));
+        var reader = db.SelectWhere("items", new[] { "name" }, new[] { "count" }, new[] { "=" }, new[] { "3" });
+        Assert.True(reader.Read());
+        Assert.Equal("it's", reader.GetString(0));
+        reader.Close();
+        db.CloseSqlConnection();
+    }
 }

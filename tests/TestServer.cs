@@ -8,7 +8,8 @@ using UnityEngine;
 
 /// <summary>
 /// A small HTTP server on 127.0.0.1 for the download tests: it serves byte ranges, slowly when
-/// asked, and 404 for what it does not hold.
+/// asked, and 404 for what it does not hold. It can ignore ranges and send chunked bodies of no
+/// announced length.
 /// </summary>
 public sealed class TestServer : IDisposable
 {
@@ -17,6 +18,8 @@ public sealed class TestServer : IDisposable
     public readonly List<int> RangeStarts = new List<int>();
     public readonly string Url;
     public int ChunkDelayMs;
+    public bool IgnoreRange;
+    public bool Chunked;
 
     public TestServer()
     {
@@ -59,13 +62,14 @@ public sealed class TestServer : IDisposable
             }
             var from = 0;
             var range = context.Request.Headers["Range"];
-            if (range != null)
+            if (range != null && !IgnoreRange)
             {
                 from = int.Parse(range.Substring("bytes=".Length).Split('-')[0]);
                 context.Response.StatusCode = 206;
             }
             lock (RangeStarts) RangeStarts.Add(from);
-            context.Response.ContentLength64 = body.Length - from;
+            if (Chunked) context.Response.SendChunked = true;
+            else context.Response.ContentLength64 = body.Length - from;
             for (var i = from; i < body.Length && _listener.IsListening; i += 4096)
             {
                 context.Response.OutputStream.Write(body, i, Math.Min(4096, body.Length - i));

@@ -55,6 +55,7 @@ namespace Mono.Data.Sqlite
 
         public bool Read() { return _reader.Read(); }
         public int GetInt32(int i) { return _reader.GetInt32(i); }
+        public bool IsDBNull(int i) { return _reader.IsDBNull(i); }
         public bool GetBoolean(int i) { return _reader.GetBoolean(i); }
         public string GetString(int i) { return _reader.GetString(i); }
         public void Close() { _reader.Close(); }

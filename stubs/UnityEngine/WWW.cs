@@ -83,6 +83,11 @@ namespace UnityEngine
         public string text { get { var b = bytes; return b == null ? "" : Encoding.UTF8.GetString(b); } }
 
         /// <summary>
+        /// Drops the fetched bytes; a bundle already taken stays usable.
+        /// </summary>
+        public void Dispose() { lock (_lock) _bytes = null; }
+
+        /// <summary>
         /// Null until done, or when the data is not a bundle.
         /// </summary>
         public AssetBundle assetBundle
