@@ -191,9 +191,6 @@ public static class GameScenes
 
         var character = Make("Character", null, 0, 1);
         var characterController = character.AddComponent<CharacterController>();
-        // The scene's value: the script's default of 20, a velocity change per physics step, overshoots
-        // the target speed further each step.
-        characterController.MovementSnappyness = 0.5f;
         characterController.MovingClip = new AudioClip("moving", 1);
         characterController.LandingClip = new AudioClip("landing", 0.5f);
         characterController.FallingClip = new AudioClip("falling", 1);

@@ -47,7 +47,10 @@ public class BaseFingerObject : BaseTouchHandlerController
     {
         // Releases the object if it has not been touched for more than two frames, as when a
         // finger slides off.
-        if (Time.frameCount-_lastTouchAtFrameCount > 2)
+        if (Time.frameCount-_lastTouchAtFrameCount > 2 && Touched)
+        {
             Touched = false;
+            EventsBus.Publish(new FingerObjectDeactivated(this));
+        }
     }
 }

@@ -262,7 +262,7 @@ public class FallPlatformController : BaseMovablePlatformController {
     // if character is here, falling down, else fix position
     if (this._character != null) {
       ProcessFalling();
-    } else if (transform.localPosition.y < _startPosition.y) {
+    } else if (rigidbody.position.y < _startPosition.y) {
       ProcessRestoring();
     }
   }

@@ -14,7 +14,7 @@ public class CameraTouchHandler : AdvancedGameBehaviour
     /// Screen diagonal in pixels. Pinch distance is divided by it so zoom speed does not depend on
     /// resolution.
     /// </summary>
-    private readonly float _screenDiagonal = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
+    private float _screenDiagonal;
     private const float AddOrthoOnViewMode = 1.5f;
     private const float MaxOrhtoFactor = 15.0f;
 
@@ -31,6 +31,7 @@ public class CameraTouchHandler : AdvancedGameBehaviour
     void Awake()
     {
         _dpiOrtoCamera = GetComponent<DpiOrtoCamera>();
+        _screenDiagonal = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
     }
 
     void Start()

@@ -68,8 +68,8 @@ public class CharacterController : AdvancedGameBehaviour {
     public float Height { get { return _realSize.y; } }
 	void OnCollisionEnter(Collision collision)
 	{
-        // First contact after being airborne counts as a landing.
-        if (_contacts.Count == 0)
+        // First supporting contact after being airborne counts as a landing.
+        if (_contacts.Count == 0 && collision.contacts[0].normal.y > -0.99)
 	    {
 	        OnLanded();
             // Only a mostly upward normal counts as landing on top; side hits play no sound.
@@ -121,7 +121,7 @@ public class CharacterController : AdvancedGameBehaviour {
     /// </summary>
     public void RemoveContact(GameObject obj)
     {
-        _contacts.Remove(obj);
+        _contacts.RemoveAll(contact => contact == obj);
         // Wakes the body so gravity applies right away instead of waiting for a sleeping body to
         // react.
         rigidbody.WakeUp();
@@ -258,9 +258,8 @@ public class CharacterController : AdvancedGameBehaviour {
         // Example: parent 2 up, direction 1, speed 3 gives target (3, 2, 0).
         var targetVelocity = parentVelocity + Vector3.right * _currentMovingDirection * MovementSpeed;
         var velocityDelta = targetVelocity - rigidbody.velocity;
-        // Scaling by 20 overshoots by a large factor rather than easing in; the correction is
-        // applied once per physics step.
-        rigidbody.AddForce(velocityDelta * MovementSnappyness, ForceMode.VelocityChange);
+        // Snappiness is a rate per second: with 20, each 0.02 s physics step closes 40% of the gap.
+        rigidbody.AddForce(velocityDelta * MovementSnappyness * Time.fixedDeltaTime, ForceMode.VelocityChange);
     }
 
     public Rigidbody MovingParent

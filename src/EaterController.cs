@@ -43,6 +43,7 @@ public class EaterController : AdvancedGameBehaviour
     public const float AvailableMovingError = 0.001f;
     private bool _isMovingUp = true;
     private float _pauseTimeout;
+    private bool _restingClosed;
     private Vector3 _startPosition;
     public EaterStates EaterState;
     public List<EaterSettings> ExchangeableEaterSettings;
@@ -163,10 +164,13 @@ public class EaterController : AdvancedGameBehaviour
         }
         else
         {
-            PlaySound(CloasingSound);
+            if (!_restingClosed)
+                PlaySound(CloasingSound);
             SetEayesClosed(true);
-            // A closed eater stays at the bottom with eyes shut and no further cycle.
-            if (EaterState == EaterStates.Closed)
+            // A closed eater stays at the bottom with eyes shut and no further cycle; its closing
+            // sound plays once, on arrival.
+            _restingClosed = EaterState == EaterStates.Closed;
+            if (_restingClosed)
                 return;
             _pauseTimeout = BottomPauseTime;
             _bottomPart.Play();

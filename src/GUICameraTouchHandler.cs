@@ -12,10 +12,10 @@ public class GUICameraTouchHandler : AdvancedGameBehaviour
 	public float MaxOrhtoFactor = 15f;
 	public const float CameraZoomFactor = 5f;
 	/// <summary>
-	/// Measured once at construction, so a later change of screen resolution is not reflected in
-	/// pinch scaling.
+	/// Measured once in Awake, so a later change of screen resolution is not reflected in pinch
+	/// scaling.
 	/// </summary>
-	private readonly float _screenDiagonal = Mathf.Sqrt(Screen.width*Screen.width + Screen.height*Screen.height);
+	private float _screenDiagonal;
 	private float _gameOrtho;
 	private float _orthoMin;
 	private float _orthoMax;
@@ -25,6 +25,7 @@ public class GUICameraTouchHandler : AdvancedGameBehaviour
 
 	private void Awake()
 	{
+		_screenDiagonal = Mathf.Sqrt(Screen.width*Screen.width + Screen.height*Screen.height);
 	}
 
 	private void Start()

@@ -148,7 +148,7 @@ public static class GUIUtils
         // The scaled rect is offset from the point of parentAnchor on the full screen.
         Vector2 parentPosition = ScreenPositionForAnchor(parentAnchor);
         Rect rectInScreenCoordinates = ScaleRectToCurrentResolution(
-            rect, scaleMode, GUITexturePositionModes.ParentOrScale, 
+            rect, scaleMode, positionMode, 
             correction, anchor);
         return new Rect(parentPosition.x + rectInScreenCoordinates.x, 
                         parentPosition.y + rectInScreenCoordinates.y,
@@ -291,13 +291,14 @@ public static class GUIUtils
                 croppedStringIndex--;
             } while (guiStyleLabel.CalcSize(new GUIContent(sb.ToString(0, croppedStringIndex))).x > labelWidth);
         }
-        croppedStringIndex -= 3;
+        // At most the first three characters give way to the dots, so a very narrow label gets "...".
+        croppedStringIndex = Mathf.Max(0, croppedStringIndex - 3);
         return sb.ToString(0, croppedStringIndex) + "...";
     }
 
     /// <summary>
-    /// Lowers fontSize on the passed style itself, one point at a time, until str fits. Every user
-    /// of that style sees the change. Returns true only if it shrank.
+    /// Lowers fontSize on the passed style itself, one point at a time, until str fits or the size
+    /// is 1. Every user of that style sees the change. Returns true only if it shrank.
     /// </summary>
     public static bool GetCroppedFont(GUIStyle guiStyleLabel, string str, float labelWidth)
     {
@@ -309,7 +310,7 @@ public static class GUIUtils
         do
         {
             guiStyleLabel.fontSize--;
-        } while (guiStyleLabel.CalcSize(new GUIContent(str)).x > labelWidth);
+        } while (guiStyleLabel.fontSize > 1 && guiStyleLabel.CalcSize(new GUIContent(str)).x > labelWidth);
         return true;
     }
     

@@ -48,8 +48,7 @@ public class LinearObjectMover : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (_pauseTimeout > 0) {
-			// The pause counts down by the fixed step even though this runs in Update.
-			_pauseTimeout -= Time.fixedDeltaTime;
+			_pauseTimeout -= Time.deltaTime;
 			if(_pauseTimeout <= 0)
 			{
 				StartMoving();

@@ -57,7 +57,7 @@ public class LinkedSpriteManager : SpriteManager
             {
                 tempSprite = ((Sprite)playingAnimations[i]);
                 if (!tempSprite.StepAnim(animTimeElapsed))
-                    playingAnimations.Remove(tempSprite);
+                    playingAnimations.RemoveAt(i--);
             }
             uvsChanged = true;
         }

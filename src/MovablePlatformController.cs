@@ -110,8 +110,8 @@ public class MovablePlatformController : BaseMovablePlatformController {
 
   protected override void OnCharacterOnPlatform() {
     if (this.ActiveOnlyWithCharacter) {
-      if (this.rigidbody.position.x - this._startPosition.x <= StopingDelta) {
-        if (this.rigidbody.position.y - this._startPosition.y <= StopingDelta) {
+      if (Mathf.Abs(this.rigidbody.position.x - this._startPosition.x) <= StopingDelta) {
+        if (Mathf.Abs(this.rigidbody.position.y - this._startPosition.y) <= StopingDelta) {
           // A character landing at the start gets a PauseTime wait before the platform departs.
           this._pauseTimeout = this.PauseTime;
         }

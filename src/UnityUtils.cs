@@ -20,14 +20,12 @@ public static class UnityUtils
 	}
 	
 	/// <summary>
-	/// bounds is already world-space, so scaling again by localScale applies scale twice; e.g.
-	/// scale 2 and world width 4 gives 8.
+	/// bounds is already world-space, so its size is the scaled size; e.g. scale 2 and box width 2
+	/// give 4.
 	/// </summary>
 	public static Vector3 ColliderRealSize(this Collider c)
 	{
-		var size = c.bounds.size;
-		var scale = c.transform.localScale;
-		return new Vector3(scale.x * size.x, scale.y * size.y, scale.z * size.z);
+		return c.bounds.size;
 	}
 
 	public static Vector3 MeshSizeWithoutScale(GameObject obj)

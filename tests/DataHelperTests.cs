@@ -82,7 +82,7 @@ public class DataHelperTests : GameTest
         camera.AddComponent<Camera>();
 
         Assert.Equal(new Vector3(2, 3, 1), UnityUtils.MeshRealSize(root.transform));
-        Assert.Equal(new Vector3(8, 1, 1), root.collider.ColliderRealSize());
+        Assert.Equal(new Vector3(4, 1, 1), root.collider.ColliderRealSize());
         Assert.Equal(deep.transform, root.transform.FindChildByName("Deep"));
         Assert.Equal(root.transform, root.transform.FindChildByName("Root"));
         Assert.Null(root.transform.FindChildByName("None"));

@@ -45,7 +45,9 @@ public class FingerObjectsTests : GameTest
         PlayLevel(1, 1);
         var bridge = Bridge(3, -1);
         var activations = 0;
+        var deactivations = 0;
         EventsBus.AddEventListener(typeof(FingerObjectActivated), e => activations++);
+        EventsBus.AddEventListener(typeof(FingerObjectDeactivated), e => deactivations++);
         Run(0.1f);
         Assert.True(bridge.collider.isTrigger);
 
@@ -58,6 +60,10 @@ public class FingerObjectsTests : GameTest
         Run(0.1f);
         Assert.True(bridge.collider.isTrigger);
         Assert.Equal(1, AppModel.LevelState.BridgeActivated);
+        Touch(TouchPhase.Began, OnScreen(bridge.transform.position));
+        Run(0.1f);
+        Assert.False(bridge.Touched);
+        Assert.Equal(2, deactivations);
 
         var lift = Finger<FingerLiftController>("Lift", -3, -3, 2, 1);
         lift.ActiveView = GameScenes.Make("ActiveView", lift.transform);

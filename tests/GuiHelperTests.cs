@@ -53,9 +53,12 @@ public class GuiHelperTests : GameTest
         Assert.Equal("short", GUIUtils.GetCroppedString(style, "short", 60));
         Assert.Equal("ab...", GUIUtils.GetCroppedString(style, "abcdefghij", 60));
         Assert.Equal("abcdefghijklmnopq...", GUIUtils.GetCroppedString(style, "abcdefghijklmnopqrstuvwxyz", 240));
+        Assert.Equal("...", GUIUtils.GetCroppedString(style, "abcdefghij", 20));
         Assert.False(GUIUtils.GetCroppedFont(style, "abcde", 60));
         Assert.True(GUIUtils.GetCroppedFont(style, "abcdefghij", 60));
         Assert.Equal(6, style.fontSize);
+        Assert.True(GUIUtils.GetCroppedFont(style, new string('a', 100), 50));
+        Assert.Equal(1, style.fontSize);
     }
 
     [Fact]

@@ -124,6 +124,14 @@ public class HazardsTests : GameTest
         Assert.Equal(EaterController.EaterPosition.WaitInBottom, eater.CurrentPosition);
         Assert.True(eater.transform.Find("Bottom").animation.isPlaying);
         Assert.True(top.transform.Find("LeftEye").gameObject.activeSelf);
+
+        eater.Close();
+        Run(0.1f);
+        Assert.True(eater.IsClosed);
+        var sound = eater.transform.Find("AudioSource").audio;
+        Assert.True(sound.isPlaying);
+        Run(0.25f);
+        Assert.False(sound.isPlaying);
     }
 
     [Fact]

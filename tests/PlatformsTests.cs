@@ -70,6 +70,7 @@ public class PlatformsTests : GameTest
     {
         var character = PlayLevel(1, 1);
         var platform = Platform<FallPlatformController>(10, -1);
+        platform.transform.parent = GameScenes.Make("Ledge", null, 0, 5).transform;
         GameScenes.Box(GameScenes.Make("PlatformParts", platform.transform), 3, 0.5f, false);
         platform.gameObject.SetActive(true);
         Run(0.1f);
@@ -111,6 +112,7 @@ public class PlatformsTests : GameTest
         EngineHost.Collide(character.gameObject, platform, -Vector3.up);
         Assert.Equal(-1.25f, character.transform.position.y, 3);
         character.transform.position = new Vector3(10, 1.25f, 0);
+        EngineHost.Collide(character.gameObject, platform, Vector3.up);
         EngineHost.Collide(character.gameObject, platform, Vector3.up);
         EngineHost.Collide(character.gameObject, Find("Ground"), Vector3.up, "OnCollisionExit");
         Assert.True(character.IsGrounded);
