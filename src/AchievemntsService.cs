@@ -13,7 +13,7 @@ public class AchievemntsService : MonoBehaviour
 
     private void Start()
     {
-        SessionM.GetInstance().LogAction("game_started");
+        SessionM.GetInstance().LogAction(Achievements.GameStarted);
         _achievements.Add(new TimeDelayedAchiements());
         foreach (var achievement in _achievements)
         {
@@ -80,18 +80,18 @@ public class TimeDelayedAchiements : IAchievement
 
     public void Process()
     {
-        ProcessLogActions("sun_collected", AppModel.LevelState.StarCollected, ref _starCollected);
-        ProcessLogActions("lemon_collected", AppModel.LevelState.LemonCollected, ref _lemonCollected);
-        ProcessLogActions("cherry_collected", AppModel.LevelState.CherryCollected, ref _cherryCollected);
-        ProcessLogActions("character_died", AppModel.LevelState.CharacterDied, ref _characterDied);
-        ProcessLogActions("character_drowned", AppModel.LevelState.CharacterDrowned, ref _characterDrowned);
-        ProcessLogActions("character_moved", AppModel.LevelState.CharacterMoved, ref _characterMoved);
-        ProcessLogActions("character_fly", AppModel.LevelState.CharacterFly, ref _characterFly);
-        ProcessLogActions("character_stoped", AppModel.LevelState.CharacterStoped, ref _characterStoped);
-        ProcessLogActions("character_moved_up", AppModel.LevelState.CharacterMovedUp, ref _characterMovedUp);
-        ProcessLogActions("bridge_activated", AppModel.LevelState.BridgeActivated, ref _bridgeActivated);
-        ProcessLogActions("lift_activated", AppModel.LevelState.LiftActivated, ref _liftActivated);
-        ProcessLogActions("key_collected", AppModel.LevelState.KeyCollected, ref _keyCollected);
+        ProcessLogActions(Achievements.SunCollected, AppModel.LevelState.StarCollected, ref _starCollected);
+        ProcessLogActions(Achievements.LemonCollected, AppModel.LevelState.LemonCollected, ref _lemonCollected);
+        ProcessLogActions(Achievements.CherryCollected, AppModel.LevelState.CherryCollected, ref _cherryCollected);
+        ProcessLogActions(Achievements.CharacterDied, AppModel.LevelState.CharacterDied, ref _characterDied);
+        ProcessLogActions(Achievements.CharacterDrowned, AppModel.LevelState.CharacterDrowned, ref _characterDrowned);
+        ProcessLogActions(Achievements.CharacterMoved, AppModel.LevelState.CharacterMoved, ref _characterMoved);
+        ProcessLogActions(Achievements.CharacterFly, AppModel.LevelState.CharacterFly, ref _characterFly);
+        ProcessLogActions(Achievements.CharacterStoped, AppModel.LevelState.CharacterStoped, ref _characterStoped);
+        ProcessLogActions(Achievements.CharacterMovedUp, AppModel.LevelState.CharacterMovedUp, ref _characterMovedUp);
+        ProcessLogActions(Achievements.BridgeActivated, AppModel.LevelState.BridgeActivated, ref _bridgeActivated);
+        ProcessLogActions(Achievements.LiftActivated, AppModel.LevelState.LiftActivated, ref _liftActivated);
+        ProcessLogActions(Achievements.KeyCollected, AppModel.LevelState.KeyCollected, ref _keyCollected);
     }
 
     public void Init()

@@ -17,7 +17,7 @@ public class Chapter2Button : MonoBehaviour
     public bool Chapter2Available()
     {
         // Chapter 2 opens at 500 coins. The same number is shown on the lock.
-        return GameDbController.Instance.GetMoney() >= 500;
+        return GameDbController.Instance.GetMoney() >= Settings.CoinsToUnlockChapter2;
     }
 
     private void Awake()
@@ -44,7 +44,7 @@ public class Chapter2Button : MonoBehaviour
             ChapterSprite.SetSprite(LockTexture);
 
             var tm = LockObject.GetComponentInChildren<tk2dTextMesh>();
-            tm.text = 500.ToString();
+            tm.text = Settings.CoinsToUnlockChapter2.ToString();
             tm.Commit();
             
             PlaySprite.gameObject.SetActive(false);

@@ -9,7 +9,7 @@ public class ChapterMapGUIController : MonoBehaviour
     /// </summary>
     public void OnBackClick()
     {
-        Application.LoadLevel("MainMenuScene");    
+        Application.LoadLevel(Scenes.MainMenuScene);    
     }
 
     #endregion Event Handlers

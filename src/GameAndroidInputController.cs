@@ -12,7 +12,7 @@ public class GameAndroidInputController : MonoBehaviour
 
     void ProcessBackKeyInput()
     {
-        if (Application.loadedLevelName == "MainMenuScene")
+        if (Application.loadedLevelName == Scenes.MainMenuScene)
         {
             Application.Quit();
             return;
@@ -21,7 +21,7 @@ public class GameAndroidInputController : MonoBehaviour
         // Any scene whose name contains "Map" goes back to the main menu.
         if (Application.loadedLevelName.Contains("Map"))
         {
-            Application.LoadLevel("MainMenuScene");
+            Application.LoadLevel(Scenes.MainMenuScene);
             return;
         }
 

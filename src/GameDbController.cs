@@ -132,7 +132,7 @@ public class GameDbController
         SqliteDataReader reader = _db.SelectAllWhere(
             ChaptersTableName,
             string.Format("{0}='{1}'",
-                          LocationTableFields.ChapterId,
+                          ChaptersTableFields.ChapterId,
                           chapterId)
         );
 
@@ -173,7 +173,7 @@ public class GameDbController
                     info.GUIZoom.ToString(),
                 },
                 string.Format("{0}='{1}'",
-                              LocationTableFields.ChapterId,
+                              ChaptersTableFields.ChapterId,
                               info.ChapterId)
             );
         }

@@ -66,27 +66,27 @@ public class LevelController : MonoBehaviour
 
 	private void LogFinishActions()
 	{
-		SessionM.GetInstance().LogAction("level_finished");
+		SessionM.GetInstance().LogAction(Achievements.LevelFinished);
 		// Only star totals 0 to 5 log a per-star action; any other total logs just level_finished.
 		switch (AppModel.LevelModel.TotalEarnedStars)
 		{
 			case 5:
-				SessionM.GetInstance().LogAction("level_suns_5");
+				SessionM.GetInstance().LogAction(Achievements.LevelSuns5);
 				break;
 			case 4:
-				SessionM.GetInstance().LogAction("level_suns_4");
+				SessionM.GetInstance().LogAction(Achievements.LevelSuns4);
 				break;
 			case 3:
-				SessionM.GetInstance().LogAction("level_suns_3");
+				SessionM.GetInstance().LogAction(Achievements.LevelSuns3);
 				break;
 			case 2:
-				SessionM.GetInstance().LogAction("level_suns_2");
+				SessionM.GetInstance().LogAction(Achievements.LevelSuns2);
 				break;
 			case 1:
-				SessionM.GetInstance().LogAction("level_suns_1");
+				SessionM.GetInstance().LogAction(Achievements.LevelSuns1);
 				break;
 			case 0:
-				SessionM.GetInstance().LogAction("level_suns_0");
+				SessionM.GetInstance().LogAction(Achievements.LevelSuns0);
 				break;
 		}
 	}

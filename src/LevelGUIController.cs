@@ -100,7 +100,7 @@ public class LevelGUIController : MonoBehaviour
 
         Facebook.instance.postMessageWithLink(
             IntegrationSettings.PostMessage(AppModel.LevelId + (AppModel.ChapterId - 1) * 22), 
-            "https://app-link.example/download", "Join Foxy Quest",
+            "https://app-link.example/download", IntegrationSettings.JoinMessage,
             delegate(string s, object o)
             {
                 // A response containing "Exception" or "error" counts as a failed post, so no
@@ -114,7 +114,7 @@ public class LevelGUIController : MonoBehaviour
                 }
 
                 // Records today's share, which hides the share offer until the next day.
-                PlayerPrefs.SetString("LastAskDate", DateTime.Now.ToString());
+                PlayerPrefs.SetString(IntegrationSettings.LastAskDateKey, DateTime.Now.ToString());
 
                 AppModel.LevelModel.PostStarGained = true;
                 // The bonus sun is included through TotalEarnedStars and written with the unlock

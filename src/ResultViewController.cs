@@ -54,12 +54,12 @@ public class ResultViewController : AdvancedBehaviour
     private bool CanShareFB()
     {
         // Never shared before, so the offer is allowed.
-        if (!PlayerPrefs.HasKey("LastAskDate"))
+        if (!PlayerPrefs.HasKey(IntegrationSettings.LastAskDateKey))
         {
             return true;
         }
 
-        var lastAskDate = DateTime.Parse(PlayerPrefs.GetString("LastAskDate"));
+        var lastAskDate = DateTime.Parse(PlayerPrefs.GetString(IntegrationSettings.LastAskDateKey));
 
         // One share offer per calendar day, by local date.
         return DateTime.Now.Date != lastAskDate.Date;

@@ -28,7 +28,7 @@ public static class ScenesLoadingHelper
         // Past the chapter's last level, the game goes to the main menu.
         if (!GameMapManager.LevelExists(AppModel.ChapterId, nextLevelId))
         {
-            Application.LoadLevel("MainMenuScene");
+            Application.LoadLevel(Scenes.MainMenuScene);
             return;
         }
 

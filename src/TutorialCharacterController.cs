@@ -11,11 +11,11 @@ public class TutorialCharacterController : MonoBehaviour {
 	}
 
   public void Idle () {
-    this._animator.Play("Idle");
+    this._animator.Play(CharacterController.IdleClipName);
   }
 
   public void Moving () {
-    this._animator.Play("Walking");
+    this._animator.Play(CharacterController.WalkingClipName);
   }
 
   public void Flip() {
