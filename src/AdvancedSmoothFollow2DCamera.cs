@@ -8,13 +8,13 @@ public class AdvancedSmoothFollow2DCamera : SmoothFollow2DCamera
     /// </summary>
     public void SetFollowCameraTargetOffset(float worldOffset, bool isUnderTarget)
     {
-        Vector3 a = camera.ScreenToWorldPoint(new Vector3(0, 0));
-        Vector3 b = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
+        Vector3 bottomLeft = camera.ScreenToWorldPoint(new Vector3(0, 0));
+        Vector3 topRight = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
         // With isUnderTarget, the camera sits half a screen height minus worldOffset above the
         // target, leaving the target worldOffset above the bottom edge; e.g. height 10 and offset
         // 2 give 3.
-        float toggle = (isUnderTarget ? 1 : -1) * (b.y - a.y) / 2 + worldOffset * (isUnderTarget ? -1 : 1);
-        TargetOffset = new Vector2(TargetOffset.x, toggle);
+        float offsetY = (isUnderTarget ? 1 : -1) * (topRight.y - bottomLeft.y) / 2 + worldOffset * (isUnderTarget ? -1 : 1);
+        TargetOffset = new Vector2(TargetOffset.x, offsetY);
     }
 
     private bool _isSmoothCameraSpeedChanging = false;

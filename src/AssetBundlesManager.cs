@@ -81,8 +81,8 @@ public class AssetBundlesManager : AdvancedBehaviour
 
         // Keys are collected here and removed after the loop, because the dictionary cannot change
         // while it is being enumerated.
-        var removalListOne = new List<string>();
-        var removalListTwo = new List<string>();
+        var finishedBundleIds = new List<string>();
+        var restartedBundleIds = new List<string>();
         // The timeout grows with the number of active loaders, since they load one at a time; e.g.
         // with 3 loaders, each gets 3 s from its start.
         var totalLoadersCount = _bundleLoaders.Count;
@@ -102,7 +102,7 @@ public class AssetBundlesManager : AdvancedBehaviour
                                  " error: " + _bundleLoaders[bundleId].Loader.error +
                                  " Try to restart downloading");
 
-                removalListTwo.Add(bundleId);
+                restartedBundleIds.Add(bundleId);
                 continue;
             }
 
@@ -124,10 +124,10 @@ public class AssetBundlesManager : AdvancedBehaviour
 
             // Finished loaders are dropped, and their callback still runs, even when no bundle was
             // obtained.
-            removalListOne.Add(bundleId);
+            finishedBundleIds.Add(bundleId);
         }
 
-        foreach (var bundleId in removalListTwo)
+        foreach (var bundleId in restartedBundleIds)
         {
             // The old attempt is kept so its bundle can still serve as a fallback once the new
             // download completes.
@@ -140,7 +140,7 @@ public class AssetBundlesManager : AdvancedBehaviour
             _bundleLoaders[bundleId].BackLoader = backLoader;
         }
 
-        foreach (var bundleId in removalListOne)
+        foreach (var bundleId in finishedBundleIds)
         {
             // The callback is read before removal and invoked afterwards. At that point the bundle
             // counts as loaded and no longer loading.

@@ -227,11 +227,11 @@ public class FallPlatformController : BaseMovablePlatformController {
       Debug.Log("ProcessFalling");
     }
 
-    float _currentDurationTime = Time.time - _startTime;
+    float currentDurationTime = Time.time - _startTime;
     // Speed grows linearly from 0 to PerSecondFallSpeed over AccelerationDuration. Example: with
     // speed 1 and duration 1.5, at 0.75 s it sinks at 0.5 per second and reaches full speed after
     // 1.5 s.
-    var increaseSpeed = _currentDurationTime / this.AccelerationDuration;
+    var increaseSpeed = currentDurationTime / this.AccelerationDuration;
 
     Vector3 deltaFalling = new Vector3 (0, -Mathf.Min(increaseSpeed, 1.0f) * this.PerSecondFallSpeed);
 

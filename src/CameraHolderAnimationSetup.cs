@@ -11,11 +11,11 @@ public class CameraHolderAnimationSetup : MonoBehaviour
 
     void Start()
     {
-        Vector3 a = _cameraSetup.camera.ScreenToWorldPoint(new Vector3(0, 0));
-        Vector3 b = _cameraSetup.camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
+        Vector3 bottomLeft = _cameraSetup.camera.ScreenToWorldPoint(new Vector3(0, 0));
+        Vector3 topRight = _cameraSetup.camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
         // Places the holder half a visible screen height up, less WorldUnderTarget, at x 0.
-        float toggle = (b.y - a.y) / 2 - _cameraSetup.WorldUnderTarget;
-        transform.position = new Vector3(0, toggle);
+        float holderY = (topRight.y - bottomLeft.y) / 2 - _cameraSetup.WorldUnderTarget;
+        transform.position = new Vector3(0, holderY);
     }
 
     void Update()

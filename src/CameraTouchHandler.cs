@@ -83,16 +83,16 @@ public class CameraTouchHandler : AdvancedGameBehaviour
     {
         // Keeps the view edges inside ViewRect. If the view is wider than the map, the outer Min
         // wins and pins the view to the right edge.
-        float _x = Mathf.Min(
+        float x = Mathf.Min(
             Mathf.Max(ViewRect.x + _cameraHalfSizeInWorldCoordinates.x, position.x),
             ViewRect.z - _cameraHalfSizeInWorldCoordinates.x
         );
 
-        float _y = Mathf.Min(
+        float y = Mathf.Min(
             Mathf.Max(ViewRect.w + _cameraHalfSizeInWorldCoordinates.y, position.y),
             ViewRect.y - _cameraHalfSizeInWorldCoordinates.y
         );
-        transform.position = new Vector3(_x, _y, transform.position.z);
+        transform.position = new Vector3(x, y, transform.position.z);
     }
 
     public void ProcessTouch(InputUtils.TouchInfo touch)

@@ -57,8 +57,8 @@ public class CameraTriggerController : AdvancedGameBehaviour
 
     protected void OnTriggerEnter(Collider other)
     {
-        CharacterController touchInfo = other.GetComponent<CharacterController>();
-        if (touchInfo == null)
+        CharacterController character = other.GetComponent<CharacterController>();
+        if (character == null)
             return;
 
         // Entry is remembered instead of applied, because the default offset is not captured yet.
@@ -73,8 +73,8 @@ public class CameraTriggerController : AdvancedGameBehaviour
 
     protected void OnTriggerExit(Collider other)
     {
-        CharacterController touchInfo = other.GetComponent<CharacterController>();
-        if (touchInfo == null)
+        CharacterController character = other.GetComponent<CharacterController>();
+        if (character == null)
             return;
 
         if (Permanent)

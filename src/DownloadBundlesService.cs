@@ -113,7 +113,7 @@ public class DownloadBundlesService : AdvancedBehaviour
     private void EnqueuePackage(DownloadBundleTask task) {
         // A task whose BundleId is already queued is dropped, and its callbacks never run; only
         // the queue is searched, not the running task.
-        DownloadBundleTask exist = _downloadQueue.Find(bundleInfo => bundleInfo.BundleInfo.BundleId == task.BundleInfo.BundleId);
+        DownloadBundleTask exist = _downloadQueue.Find(queued => queued.BundleInfo.BundleId == task.BundleInfo.BundleId);
         if (exist != null) return;
 
         _downloadQueue.Add(task);

@@ -17,18 +17,18 @@ public class FingerCatapultController : BaseFingerObject
         _colliderRealSize = TouchHandler.collider.ColliderRealSize();
     }
 
-    void OnTriggerEnter(Collider collision)
+    void OnTriggerEnter(Collider other)
     {
-        if (collision.gameObject.GetComponent<CharacterController>() != null)
+        if (other.gameObject.GetComponent<CharacterController>() != null)
         {
-            _character = collision.gameObject.GetComponent<CharacterController>();
+            _character = other.gameObject.GetComponent<CharacterController>();
             Debug.Log("set character");
         }
     }
 
-    void OnTriggerExit(Collider collision)
+    void OnTriggerExit(Collider other)
     {
-        if (collision.gameObject.GetComponent<CharacterController>() != null)
+        if (other.gameObject.GetComponent<CharacterController>() != null)
         {
             _character = null;
             Debug.Log("unset character");

@@ -179,7 +179,7 @@ public class FingerLiftController : BaseFingerObject
             UpdateActiveViewMode();
         }
         // Saved because moving the parent would drag the child handle with it.
-        var vector3 = _touchHandlerTransform.position;
+        var touchHandlerPosition = _touchHandlerTransform.position;
         if (_characterOnLift != null)
         {
             if (_currentPosition.y > transform.position.y)
@@ -191,6 +191,6 @@ public class FingerLiftController : BaseFingerObject
         transform.position = _currentPosition;
         // Restores the handle to the finger's position after the parent moves.
         if (Touched)
-            _touchHandlerTransform.position = vector3;
+            _touchHandlerTransform.position = touchHandlerPosition;
     }
 }

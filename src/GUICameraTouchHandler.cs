@@ -37,11 +37,11 @@ public class GUICameraTouchHandler : AdvancedGameBehaviour
 		_orthoMin = Mathf.Min(MinOrhtoFactor, camera.orthographicSize);
 		// Largest ortho size at which the whole screen width still fits inside ViewRect, scaled
 		// from the current size since world extent grows linearly with it.
-		var orthoMax1 = camera.orthographicSize * (ViewRect.z - ViewRect.x) / (_cameraHalfSizeInWorldCoordinates.x * 2);
-		var orthoMax2 = camera.orthographicSize * (ViewRect.y - ViewRect.w) / (_cameraHalfSizeInWorldCoordinates.y * 2);
+		var orthoMaxX = camera.orthographicSize * (ViewRect.z - ViewRect.x) / (_cameraHalfSizeInWorldCoordinates.x * 2);
+		var orthoMaxY = camera.orthographicSize * (ViewRect.y - ViewRect.w) / (_cameraHalfSizeInWorldCoordinates.y * 2);
 		// The tighter of the width limit, height limit and MaxOrhtoFactor wins, so zooming out
 		// never shows space outside ViewRect.
-		_orthoMax = Mathf.Min(orthoMax1, orthoMax2, MaxOrhtoFactor);
+		_orthoMax = Mathf.Min(orthoMaxX, orthoMaxY, MaxOrhtoFactor);
 	}
 
 	public void OnCameraResized()
@@ -93,9 +93,9 @@ public class GUICameraTouchHandler : AdvancedGameBehaviour
 		var deltaMag = currentDif - previousDif;
 		// Pinch change as a fraction of the screen diagonal; for example spreading fingers by a
 		// tenth of the diagonal with factor 5 shrinks ortho size by half the zoom range.
-		var ddd = deltaMag/_screenDiagonal;
-		var nnn = camera.orthographicSize - ddd * CameraZoomFactor * (_orthoMax - _orthoMin);
-		camera.orthographicSize = Mathf.Max(_orthoMin, Mathf.Min(_orthoMax, nnn));
+		var deltaRelative = deltaMag/_screenDiagonal;
+		var orthoNew = camera.orthographicSize - deltaRelative * CameraZoomFactor * (_orthoMax - _orthoMin);
+		camera.orthographicSize = Mathf.Max(_orthoMin, Mathf.Min(_orthoMax, orthoNew));
 
 		// Zoom changes the world size of the screen, so half-size and position clamp must be
 		// recomputed.

@@ -202,10 +202,10 @@ public static class GUIUtils
         // Only the width and height of this rect are used. Its position is discarded.
         Rect scaledRect = ScaleRectToCurrentResolution(rect, scaleMode, positionMode, correction, GUITextureAnchors.LeftBottom);
         GUITextureScaleModes positionScaleMode = PositionModeToScaleMode(positionMode, scaleMode, parentScaleMode);
-        Vector2 parentParentPosition = RectPositionForAnchor(scaledParentRect, parentAnchor, true);
+        Vector2 parentAnchorPosition = RectPositionForAnchor(scaledParentRect, parentAnchor, true);
         return new Rect(
-            parentParentPosition.x + positionInScaledParent.x * WidthScale(positionScaleMode), 
-            parentParentPosition.y + positionInScaledParent.y * HightScale(positionScaleMode), 
+            parentAnchorPosition.x + positionInScaledParent.x * WidthScale(positionScaleMode), 
+            parentAnchorPosition.y + positionInScaledParent.y * HightScale(positionScaleMode), 
             scaledRect.width, scaledRect.height);
     }
 

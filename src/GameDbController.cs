@@ -520,11 +520,11 @@ public class GameDbController
     {
         SqliteDataReader reader = _db.ReadFullTable(VersionTableName);
 
-        int v = GameDbController.CurrentDatabaseVersion;
+        int version = GameDbController.CurrentDatabaseVersion;
         if (reader.Read())
-            v = reader.GetInt32(0);
+            version = reader.GetInt32(0);
         reader.Close();
 
-        return v;
+        return version;
     }
 }

@@ -10,10 +10,10 @@ public class OrthoParalaxObject : AdvancedGameBehaviour {
 	void Awake () {
 		// The camera with CameraTouchHandler is used first, and GUICameraTouchHandler otherwise;
 		// having neither throws.
-		var camera = GameObject.FindObjectOfType (typeof(CameraTouchHandler));
-		_orthoCamera = camera == null
+		var cameraTouchHandler = GameObject.FindObjectOfType (typeof(CameraTouchHandler));
+		_orthoCamera = cameraTouchHandler == null
 			? (GameObject.FindObjectOfType (typeof(GUICameraTouchHandler)) as GUICameraTouchHandler).transform
-			: (camera as CameraTouchHandler).transform;
+			: (cameraTouchHandler as CameraTouchHandler).transform;
 		// The first frame moves the object by the camera's full offset from the origin, scaled by
 		// the factor.
 		_lastCameraPosition = Vector3.zero; // start position

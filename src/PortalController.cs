@@ -5,12 +5,12 @@ public class PortalController : MonoBehaviour {
 	void Start () {
 	}
 
-	private void OnTriggerEnter(Collider collision)
+	private void OnTriggerEnter(Collider other)
 	{
-		if (collision.gameObject.GetComponent<CharacterController>() != null) {
+		if (other.gameObject.GetComponent<CharacterController>() != null) {
 			// This counts as a failure, and the character goes back to the current way point.
 			AppModel.LevelModel.PlayerFails++;
-			AppModel.CurrentWayPoint.SummonCharacter(collision.gameObject.GetComponent<CharacterController>(), SpawnReason.Water);
+			AppModel.CurrentWayPoint.SummonCharacter(other.gameObject.GetComponent<CharacterController>(), SpawnReason.Water);
 		}
 	}
 	
