@@ -53,7 +53,7 @@ public class ChapterMapBuilder : AdvancedGameBehaviour
             var levelText = levelTransform.FindChild("LevelText");
             levelText.localScale *= 0.65f;
             levelText.localPosition += new Vector3(0.0f, -0.25f);
-            (levelText.GetComponent<tk2dTextMesh>()).font = LockedLevelFont.data;
+            levelText.GetComponent<tk2dTextMesh>().font = LockedLevelFont.data;
 
             levelTransform.GetComponent<tk2dButton>().enabled = false;
         }

@@ -66,7 +66,7 @@ public class ChapterMapSceneController : MonoBehaviour
         }
 
 
-        var mapBuilder = (FindObjectOfType(typeof (ChapterMapBuilder))) as ChapterMapBuilder;
+        var mapBuilder = FindObjectOfType(typeof (ChapterMapBuilder)) as ChapterMapBuilder;
         // Requires a child named "Level<id>" for the last played level.
         var lastPlayedLevelTransform = mapBuilder.transform.FindChild("Level" + chapterInfo.LastPlayedLevelId);
 

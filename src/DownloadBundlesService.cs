@@ -76,7 +76,7 @@ public class DownloadBundlesService : AdvancedBehaviour
             // Scales elapsed time by remaining over downloaded bytes. Example: 2 MB done in 10 s
             // with 6 MB left gives 30 s. Before any byte counts, the double division gives
             // Infinity or NaN rather than throwing.
-            return (float)((double)TotalBytesNotDownloaded * (double)_downloadTime / TotalBytesDownloaded);
+            return (float)((double)TotalBytesNotDownloaded * _downloadTime / TotalBytesDownloaded);
         }
     }
 

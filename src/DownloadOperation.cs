@@ -13,7 +13,7 @@ public class DownloadOperation
         get {
             // Both counts include the resumed offset, so a resumed download starts above zero; the
             // value stays 0 until the response gives a length.
-            return _downloader.TotalBytes > 0 ? (float)DownloadedFileBytes / (float)TotalFileBytes : 0; 
+            return _downloader.TotalBytes > 0 ? (float)DownloadedFileBytes / TotalFileBytes : 0; 
         }
     }
 

@@ -77,7 +77,7 @@ public class GUICameraTouchHandler : AdvancedGameBehaviour
 				// Drag is applied relative to where the camera stood at touch start, so the world
 				// point under the finger follows it rather than accumulating per-frame error.
 				UpdateCameraPosition(_startCameraPos +
-				                 ((Vector3)camera.ScreenToWorldPoint(_startWorldPos) - (Vector3)camera.ScreenToWorldPoint(touch.Position)));
+				                 (camera.ScreenToWorldPoint(_startWorldPos) - camera.ScreenToWorldPoint(touch.Position)));
                 break;
 		}
 	}

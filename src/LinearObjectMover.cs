@@ -19,9 +19,9 @@ public class LinearObjectMover : MonoBehaviour {
 	/// </summary>
 	private void GetNextPosition()
 	{
-		_startPosition = (Vector2)rigidbody.position;
+		_startPosition = rigidbody.position;
 		if (_currentDeltaIndex >= MoveDeltas.Length) {
-			_nextPosition = (Vector2)_basePosition;
+			_nextPosition = _basePosition;
 			_currentDeltaIndex = 0;
 		}
 		else {

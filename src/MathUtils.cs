@@ -9,7 +9,7 @@ public static class MathUtils {
     /// </summary>
     public static float NormolizeFloat(float value)
     {
-        float floatPart = (float)(value - (int)value);
+        float floatPart = value - (int)value;
         floatPart += floatPart < 0 ? 1 : 0;
         return floatPart;
     }

@@ -27,7 +27,6 @@ public class TempMovablePlatform : MonoBehaviour
             return;
         }
 
-        Vector3 position = rigidbody.position;
         // PingPong swings between 0 and 2, so the x offset runs from 0 to 4. At fixedTime 3 the
         // offset is 2.
         Vector3 offset = new Vector3(Mathf.PingPong(Time.fixedTime, MOVE_SPAN) * SPEED, 0, 0);
